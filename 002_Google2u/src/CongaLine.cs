@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty marker component with no behaviour.
+/// </summary>
+public class CongaLine : MonoBehaviour {
+
+    public CongaLine() {
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.Events;
+using Random=UnityEngine.Random;
+using SuperSplines;
+
+/// <summary>
+/// Holds no members; it can only be added to objects as a component.
+/// </summary>
+public class OS1Manager : MonoBehaviour {
+
+	
+}
