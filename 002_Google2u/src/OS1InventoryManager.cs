@@ -1,12 +1,10 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using DG.Tweening;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using Sirenix.OdinInspector;
 using I2.Loc;
-using Rewired;
 
 /// <summary>
 /// Builds one UI entry per database item, lays the owned ones out around the selected item on two

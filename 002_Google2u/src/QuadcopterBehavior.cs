@@ -3,7 +3,6 @@ using UnityEngine.Events;
 using System.Collections;
 using System.Collections.Generic;
 using Sirenix.OdinInspector;
-using TorvaBexEasing;
 
 /// <summary>
 /// Physics-driven drone: a spring-damper holds it at a target height, and it steers toward
@@ -503,7 +502,7 @@ public class QuadcopterBehavior : MonoBehaviour
                 transform.position = path.GetPositionOnSpline(t);
                 if (useRotation)
                 {
-                    transform.localRotation = Quaternion.Slerp(startRot, destination.rotation, TorvaBexEasing.TorvaBexEasing.EaseOutExpo(0, 1, t));
+                    transform.localRotation = Quaternion.Slerp(startRot, destination.rotation, TorvaBexEasing.EaseOutExpo(0, 1, t));
                 }
                 timer += 1 * Time.deltaTime;
                 yield return 0;
@@ -571,7 +570,7 @@ public class QuadcopterBehavior : MonoBehaviour
         {
             stunTime += 1f * Time.deltaTime;
             stunTime = Mathf.Clamp(stunTime, 0f, _qStunEaseTime);
-            float t = TorvaBexEasing.TorvaBexEasing.EaseOutQuad(0, 1f, stunTime / _qStunEaseTime);
+            float t = TorvaBexEasing.EaseOutQuad(0, 1f, stunTime / _qStunEaseTime);
 
             hoverMaxForce = Mathf.Lerp(_qHoverMaxForceStart, _qHoverMaxForceOnStun, t);
             currentTarget.Rotate(Vector3.up, _stunSpinSpeed * Time.deltaTime, Space.World);

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using TorvaBexEasing;
-using UI;
 using MonsterLove.StateMachine;
 
 /// <summary>
@@ -199,7 +197,7 @@ public class QuadcopterBigBoy : MonoBehaviour
         {
             stunTime += 1f * Time.deltaTime;
             stunTime = Mathf.Clamp(stunTime, 0f, _qStunEaseTime);
-            float t = TorvaBexEasing.TorvaBexEasing.EaseOutQuad(0, 1f, stunTime / _qStunEaseTime);
+            float t = TorvaBexEasing.EaseOutQuad(0, 1f, stunTime / _qStunEaseTime);
 
             _q.hoverMaxForce = Mathf.Lerp(_qHoverMaxForceStart, _qHoverMaxForceOnStun, t);
             hoveringPositionTarget.Rotate(Vector3.up, stunSpinSpeed * Time.deltaTime, Space.World);
