@@ -57,7 +57,7 @@ public class AbilitiesManager : MonoBehaviour {
     /// <summary>
     /// While force-locked this does nothing, so launchUnlocked keeps its previous value.
     /// </summary>
-    public void SetLaunch(bool active, GameObject topObject, bool goingIn)
+    public void SetLaunch(bool active, GameObject topObject, bool goingIn = true)
     {
         if (_launchForceLocked)
         {

@@ -455,7 +455,7 @@ public class BossQuadcopter : MonoBehaviour
     /// Freezes the boss's FallState while shaking along its up axis with a shake that eases out
     /// over time; it stays frozen unless unfreezeOnComplete.
     /// </summary>
-    public IEnumerator BossShakePosition(float intensity, float speed, float time, bool unfreezeOnComplete)
+    public IEnumerator BossShakePosition(float intensity, float speed, float time, bool unfreezeOnComplete = true)
     {
         Vector3 startPos = transform.position;
         FallState _f = GetComponent<FallState>();

@@ -105,7 +105,7 @@ public class ButtonDeluxe : Button
         _setup = true;
     }
 
-    public void SetButtonActive(bool active, bool anim)
+    public void SetButtonActive(bool active, bool anim = true)
     {
         if (_setup == false) Setup();
         // The collider is switched at once, so an animated hide stops taking input before it

@@ -49,7 +49,9 @@ public class ButtonToCam : Button {
 
 	public enum CamMoveType {
 		ease			= 0,
-		instant			= 1
+		instant			= 1,
+		cut				= 2,
+		path			= 3
 	}
 	public CamMoveType type = CamMoveType.ease;
 	[HideInInspector]

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using CamMoveType = ButtonToCam.CamMoveType;
 
 /// <summary>
 /// Moves the main camera holder toward the current ButtonToCam target, adds spring shake on the

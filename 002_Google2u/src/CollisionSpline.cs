@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using TinyOS.EditorProgram.Data;
 using UnityEngine;
 
 /// <summary>

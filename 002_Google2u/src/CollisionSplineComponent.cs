@@ -1,5 +1,4 @@
 using UnityEngine;
-using TinyOS.EditorProgram.Data;
 using Sirenix.OdinInspector;
 
 /// <summary>

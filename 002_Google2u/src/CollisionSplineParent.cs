@@ -1,5 +1,4 @@
 using UnityEngine;
-using TinyOS.EditorProgram.Data;
 
 /// <summary>
 /// Groups a level's CollisionSpline objects in one serialized list.

@@ -5,6 +5,7 @@ using Sirenix.OdinInspector;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Playables;
+using CamMoveType = ButtonToCam.CamMoveType;
 
 /// <summary>
 /// Plays a timed list of shots, then returns to the previous camera or to returnBTC.

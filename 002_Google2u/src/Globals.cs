@@ -23,6 +23,10 @@ public class Globals
     public static float jumpHeight = 110;
     public static float chaseDist = 8f;
     public static float turnFrequency = 2f;
+    /// <summary>
+    /// The Fall layer (10): creatures on it are falling or dead, and no longer chase or wander.
+    /// </summary>
+    public static int deadLayer = 10;
 
     /// <summary>
     /// Shared tuning values; the settings used by the scripts above are the wanderer values.

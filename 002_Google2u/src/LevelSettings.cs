@@ -464,7 +464,7 @@ public class LevelSettings : MonoBehaviour
 
 	public void ForceLevelComplete()
 	{
-		RM.sceneManager.OnLevelComplete(muteBuffer: true);
+		RM.sceneManager.OnLevelComplete(moveCameraOnComplete: true);
 	}
 
 	public void ForceSetCameraCollision(bool state)

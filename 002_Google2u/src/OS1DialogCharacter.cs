@@ -1,4 +1,5 @@
 using UnityEngine;
+using CamMoveType = ButtonToCam.CamMoveType;
 
 /// <summary>
 /// One visual variant of an actor for a single context; it owns a hidden camera rig that the main

@@ -88,7 +88,7 @@ public class OS1GameUI : MonoBehaviour {
 		SetHoleUI( false, false );
 	}
 
-	public void SetRaccoonUI( bool vis, bool animate ) {
+	public void SetRaccoonUI( bool vis, bool animate = true ) {
 
 		// In record mode with game UI disabled, a show request becomes an instant hide.
 		if ( vis && Globals.recordMode && Globals.disableGameUI ) {

@@ -293,7 +293,7 @@ public class OS1ItemUI : Button
 		}
 	}
 
-	public void SetPosition (Vector3 newPos, bool useSpring)
+	public void SetPosition (Vector3 newPos, bool useSpring = true)
 	{
 		if (!_setup)
 			Setup();
@@ -319,7 +319,7 @@ public class OS1ItemUI : Button
 	bool _silhouetteOn = true;
 	const float SILHOUETTE_EASE_TIME = 0.5f;
 
-	public void SetSilhouette (bool on, bool animate)
+	public void SetSilhouette (bool on, bool animate = true)
 	{
 		// Returns before the state is stored when inactive, so the silhouette change is lost
 		// rather than applied later.
@@ -371,7 +371,7 @@ public class OS1ItemUI : Button
 	Coroutine _bgSelectedRoutine;
 	const float BG_EASE_TIME = 0.5f;
 	
-	public void SetBGSelected (bool selected, bool animate)
+	public void SetBGSelected (bool selected, bool animate = true)
 	{
 		if (_bgSelected != selected)
 		{

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using Random=UnityEngine.Random;
-using SuperSplines;
 
 /// <summary>
 /// Holds no members; it can only be added to objects as a component.

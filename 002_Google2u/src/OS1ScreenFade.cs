@@ -65,7 +65,7 @@ public class OS1ScreenFade : MonoBehaviour
 		}
 	}
 
-	public void StartFade(bool isFadeIn, float time, Action onComplete)
+	public void StartFade(bool isFadeIn, float time, Action onComplete = null)
 	{
 		if (fadeIEnum != null)
 		{

@@ -59,7 +59,7 @@ public class PropPlugIn : MonoBehaviour
 		{
 			_fallState.enabled = false;
 			_fallState.GetRigidbody().isKinematic = true;
-			base.gameObject.SetLayer(LayerMask.NameToLayer("NoCollision"), excludeChildren: false);
+			base.gameObject.SetLayer(LayerMask.NameToLayer("NoCollision"), includeChildren: true);
 			SetToPlugInPosition();
 			if (pluginParticles != null)
 			{
@@ -81,7 +81,7 @@ public class PropPlugIn : MonoBehaviour
 		_fallState.enabled = true;
 		_fallState.GetRigidbody().isKinematic = false;
 		// Unplug always returns it to Default, not to the layer it had before.
-		base.gameObject.SetLayer(LayerMask.NameToLayer("Default"), excludeChildren: false);
+		base.gameObject.SetLayer(LayerMask.NameToLayer("Default"), includeChildren: true);
 		_pluggedIn = false;
 	}
 

@@ -3,6 +3,7 @@ using UnityEngine.Events;
 using System.Collections;
 using System.Collections.Generic;
 using Sirenix.OdinInspector;
+using static TorvaBexEasing;
 
 /// <summary>
 /// Physics-driven drone: a spring-damper holds it at a target height, and it steers toward
@@ -447,7 +448,7 @@ public class QuadcopterBehavior : MonoBehaviour
         StopCoroutine("TravelAnimateRoutine");
     }
 
-    public IEnumerator Travel(TravelType type, Transform destination, Spline path, bool releaseAfterTravel, bool useRotation = true, float animMoveTime = 0.66f, float animRotateTime = 0.3f)
+    public IEnumerator Travel(TravelType type, Transform destination, Spline path = null, bool releaseAfterTravel = true, bool useRotation = true, float animMoveTime = 0.66f, float animRotateTime = 0.3f)
     {
         // Requires currentTarget to be non-null.
         currentTarget.Copy(destination);

@@ -192,6 +192,12 @@ public class SceneManager : MonoBehaviour
         UnityEngine.SceneManagement.SceneManager.LoadScene(sceneName);
     }
 
+    // Unity's SceneManager members that game files call through this class's name.
+    public static event System.Action<Scene, LoadSceneMode> sceneLoaded { add { UnityEngine.SceneManagement.SceneManager.sceneLoaded += value; } remove { UnityEngine.SceneManagement.SceneManager.sceneLoaded -= value; } }
+    public static Scene GetActiveScene() { return UnityEngine.SceneManagement.SceneManager.GetActiveScene(); }
+    public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) { UnityEngine.SceneManagement.SceneManager.LoadScene(sceneName, mode); }
+    public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) { UnityEngine.SceneManagement.SceneManager.LoadScene(sceneBuildIndex, mode); }
+
     /// <summary>
     /// Only world-space labels are disabled; screen-space ones are kept.
     /// </summary>

@@ -1,0 +1,33 @@
+// Stand-in for UnityEngine.Debug (Unity is not available here). Messages go to standard output: Log prints the
+// message's ToString ("Null" for null), LogWarning/LogError/LogException prefix "Warning: "/"Error: "/"Exception: ".
+// Drawing calls draw nothing.
+using System;
+
+namespace UnityEngine
+{
+    public static class Debug
+    {
+        public static void Log(object message) { Write("", message); }
+        public static void Log(object message, Object context) { Write("", message); }
+        public static void LogWarning(object message) { Write("Warning: ", message); }
+        public static void LogWarning(object message, Object context) { Write("Warning: ", message); }
+        public static void LogError(object message) { Write("Error: ", message); }
+        public static void LogError(object message, Object context) { Write("Error: ", message); }
+        public static void LogException(Exception exception) { Write("Exception: ", exception); }
+        public static void LogException(Exception exception, Object context) { Write("Exception: ", exception); }
+
+        static void Write(string prefix, object message)
+        {
+            Console.Out.WriteLine(prefix + (message == null ? "Null" : message.ToString()));
+        }
+
+        public static void DrawLine(Vector3 start, Vector3 end) { }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration, bool depthTest) { }
+        public static void DrawRay(Vector3 start, Vector3 dir) { }
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration, bool depthTest) { }
+    }
+}
