@@ -78,7 +78,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in t.GetFields(Fields))
                 {
-                    if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))
+                    if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))
                         || f.GetValue(o) != null || !IsSerializable(f.FieldType) || typeof(Object).IsAssignableFrom(f.FieldType)) continue;
                     Type ft = f.FieldType;
                     if (ft == typeof(string)) f.SetValue(o, "");

@@ -107,8 +107,10 @@ namespace UnityEngine
             public AsyncOperation op;
             public SceneData scene;
             public LoadSceneMode mode;
-            public bool async, unload;
+            public bool async, unload, now;
         }
+
+        static bool s_Processing;
 
         static int s_NextHandle;
         static readonly Dictionary<int, SceneData> s_ByHandle = new Dictionary<int, SceneData>();
@@ -226,7 +228,8 @@ namespace UnityEngine
             if (name == null) return null;
             SceneData s = New(name, s_BuildNames.IndexOf(name));
             s_Loaded.Add(s);
-            Pending p = new Pending { op = new AsyncOperation(), scene = s, mode = mode, async = async };
+            // A LoadScene asked for by a scene that is loading now (its Awake) joins the same load pass.
+            Pending p = new Pending { op = new AsyncOperation(), scene = s, mode = mode, async = async, now = s_Processing && !async };
             s_Pending.Add(p);
             return p.op;
         }
@@ -242,10 +245,17 @@ namespace UnityEngine
         /// <summary>At the start of a Step: runs the loads and unloads queued on earlier frames, in order.</summary>
         internal static void ProcessPending()
         {
+            s_Processing = true;
+            try { ProcessQueue(); }
+            finally { s_Processing = false; }
+        }
+
+        static void ProcessQueue()
+        {
             while (s_Pending.Count > 0)
             {
                 Pending p = s_Pending[0];
-                if (p.op.m_Frame >= Time.frameCount) return;
+                if (p.op.m_Frame >= Time.frameCount && !p.now) return;
                 if (p.async && !p.unload && !p.op.allowSceneActivation)
                 {
                     p.op.m_Progress = 0.9f;
