@@ -8,9 +8,10 @@ public static partial class Boot
     /// <summary>The deliveries in play order (the DeliveryEditor's list): the scene each one plays.</summary>
     public static readonly string[] DeliveryScenes = { "scn_delivery_1", "scn_delivery_2", "scn_delivery_3" };
 
-    /// <summary>The HUD parts of the menus (options, level select, results, store, collection).</summary>
-    static partial void BuildHudMenus(Transform hud);
-    /// <summary>The HUD parts of the story (dialog, texting, cutscenes).</summary>
+    // The HUD's other parts, each built by the file of its part (see Boot.cs).
+    static partial void BuildHudCameras(Transform hud);
+    static partial void BuildHudOptions(Transform hud);
+    static partial void BuildHudScreens(Transform hud);
     static partial void BuildHudStory(Transform hud);
 
     static partial void RegisterStart()
@@ -93,7 +94,9 @@ public static partial class Boot
         BuildGameUI(hud);
         BuildTitleScreen(hud);
         BuildPopup(hud);
-        BuildHudMenus(hud);
+        BuildHudCameras(hud);
+        BuildHudOptions(hud);
+        BuildHudScreens(hud);
         BuildHudStory(hud);
     }
 

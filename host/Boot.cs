@@ -12,17 +12,23 @@ public static partial class Boot
     {
         RegisterStart();
         RegisterRound();
-        RegisterMenus();
+        RegisterCameras();
+        RegisterOptions();
+        RegisterScreens();
         RegisterStory();
     }
 
-    /// <summary>The boot chain: intro, hud, particles, title screen and the resources Setup loads.</summary>
+    /// <summary>The boot chain: intro, hud, particles, title screen and the resources Setup loads (Boot.Start.cs).</summary>
     static partial void RegisterStart();
-    /// <summary>A level: the game prefabs and the deliveries' scenes.</summary>
+    /// <summary>A level: the game prefabs and the deliveries' scenes (Boot.Round.cs).</summary>
     static partial void RegisterRound();
-    /// <summary>Menus between levels: level select, results, store, collection, options.</summary>
-    static partial void RegisterMenus();
-    /// <summary>Dialog, texting and cutscene resources.</summary>
+    /// <summary>Cameras, the cursor and pressing things (Boot.Cameras.cs).</summary>
+    static partial void RegisterCameras();
+    /// <summary>Title screen, options, popups, languages and credits (Boot.Options.cs).</summary>
+    static partial void RegisterOptions();
+    /// <summary>Level select, results, store, collection, achievements and the HUD's bars (Boot.Screens.cs).</summary>
+    static partial void RegisterScreens();
+    /// <summary>Dialog, texting, cutscenes and music (Boot.Story.cs).</summary>
     static partial void RegisterStory();
 
     /// <summary>A new object, under parent when given.</summary>
