@@ -92,7 +92,12 @@ public class AIBehavior : MonoBehaviour
             UpdateGoal();
         }
 
-        if (_hopTimer > 0f)
+        if (_rb.isKinematic)
+        {
+            // A frozen or carried body does not hop (forces don't move it).
+            _hopTimer = 0f;
+        }
+        else if (_hopTimer > 0f)
         {
             MoveInHop();
         }

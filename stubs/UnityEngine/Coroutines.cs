@@ -236,7 +236,9 @@ namespace UnityEngine
                     inv.cancelled = true;
                     continue;
                 }
-                if (Time.s_Time < inv.due - Time.Epsilon || !Engine.IsLive(inv.owner.m_GameObject)) continue;
+                // As Unity: an Invoke still fires while its object is inactive or its script disabled.
+                GameObject g = inv.owner.m_GameObject;
+                if (Time.s_Time < inv.due - Time.Epsilon || !g.m_Scene.IsLive) continue;
                 if (inv.rate > 0) inv.due += inv.rate;
                 else inv.cancelled = true;
                 MethodInfo m = Engine.FindMessage(inv.owner.GetType(), inv.name, null, false);

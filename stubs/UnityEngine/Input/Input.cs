@@ -104,6 +104,12 @@ namespace UnityEngine
             float dt = Time.unscaledDeltaTime;
             horizontal = Smooth(horizontal, KeyAxis(KeyCode.RightArrow, KeyCode.D, KeyCode.LeftArrow, KeyCode.A), dt);
             vertical = Smooth(vertical, KeyAxis(KeyCode.UpArrow, KeyCode.W, KeyCode.DownArrow, KeyCode.S), dt);
+            // As Unity does: a press of the left button over a collider (seen through the main camera) sends it OnMouseDown.
+            RaycastHit hit;
+            if (GetMouseButtonDown(0) && Camera.main != null && Physics.Raycast(Camera.main.ScreenPointToRay(mousePosition), out hit))
+            {
+                hit.collider.gameObject.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
+            }
         }
 
         static float KeyAxis(KeyCode pos, KeyCode altPos, KeyCode neg, KeyCode altNeg)

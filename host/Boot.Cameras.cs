@@ -1,0 +1,38 @@
+// Cameras, the cursor and pressing things: the prefabs their code loads by name. The camera labels
+// (CameraLabelUI puts one on the HUD camera per label), InputDrag's drag plane and the collision
+// material CameraLevelBoundaries gives its colliders. Plainest working form: what the code looks up.
+using UnityEngine;
+
+public static partial class Boot
+{
+    /// <summary>The label prefabs CameraLabelUI loads, one per label type.</summary>
+    public static readonly string[] CameraLabels =
+    {
+        "CameraLabelTextButton", "CameraLabelCircleButton", "CameraLabelTriangleButton",
+        "CameraLabelMessageButton", "CameraLabelDeliveryButton",
+    };
+
+    static partial void RegisterCameras()
+    {
+        foreach (string label in CameraLabels)
+        {
+            string name = label;
+            EngineHost.RegisterResource(name, () => CameraLabel(name));
+        }
+        // InputDrag's own plane, kept hidden under it (the level's drag planes catch the pointer).
+        EngineHost.RegisterResource("DragPlane", () => EngineHost.CreatePrefab("DragPlane"));
+        EngineHost.RegisterResource("Materials/Collision", () => new Material(Shader.Find("Standard")));
+    }
+
+    /// <summary>A camera label: a button on the buttons layer (11) that HolePositionRaycast presses
+    /// through the HUD camera, with its text.</summary>
+    static Object CameraLabel(string name)
+    {
+        ButtonDeluxe b = Prefab<ButtonDeluxe>(name);
+        b.gameObject.layer = 11;
+        b.gameObject.AddComponent<BoxCollider>();
+        b.content = Node("Content", b.transform).transform;
+        b._stm = Part<SuperTextMesh>("Text", b.content);
+        return b.gameObject;
+    }
+}
