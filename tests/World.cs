@@ -9,7 +9,7 @@ public static class World
     static readonly Assembly GameAssembly = typeof(RM).Assembly;
 
     /// <summary>Resets the engine stand-in, forgets the game's static references to objects of the last world
-    /// (RM and the singletons), points the save folder at a new empty folder, and registers the start's scenes
+    /// (all of RM, and the singletons), points the save folder at a new empty folder, and registers the start's scenes
     /// and resources (Boot.Register).</summary>
     public static void Reset()
     {
@@ -19,7 +19,9 @@ public static class World
             if (t.ContainsGenericParameters) continue;
             foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
             {
-                if (!f.IsLiteral && !f.IsInitOnly && typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);
+                if (f.IsLiteral || f.IsInitOnly) continue;
+                if (t == typeof(RM)) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+                else if (typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);
             }
         }
         string dir = Path.Combine(Path.GetTempPath(), "hole-tests", Guid.NewGuid().ToString("N"));
