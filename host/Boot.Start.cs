@@ -9,6 +9,7 @@ public static partial class Boot
     public static readonly string[] DeliveryScenes = { "scn_delivery_1", "scn_delivery_2", "scn_delivery_3" };
 
     // The HUD's other parts, each built by the file of its part (see Boot.cs).
+    static partial void BuildHudRound(Transform hud);
     static partial void BuildHudCameras(Transform hud);
     static partial void BuildHudOptions(Transform hud);
     static partial void BuildHudScreens(Transform hud);
@@ -94,6 +95,7 @@ public static partial class Boot
         BuildGameUI(hud);
         BuildTitleScreen(hud);
         BuildPopup(hud);
+        BuildHudRound(hud);
         BuildHudCameras(hud);
         BuildHudOptions(hud);
         BuildHudScreens(hud);

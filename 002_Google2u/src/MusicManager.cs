@@ -46,7 +46,7 @@ public class MusicManager : MonoBehaviour {
 	public void StartMusic()
     {
         // The none track gives the name mus_none, which means silence.
-        if(musicName != "mus_none")
+        if(musicName != "mus_" + MusicTrack.None)
         {
 			// Skips playback if the same name is already playing, to avoid restarting it.
 			if(!AudioController.IsPlaying(musicName))

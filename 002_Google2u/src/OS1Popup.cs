@@ -71,7 +71,7 @@ public class OS1Popup : MonoBehaviour {
 	}
 
 	public void StartPopup(string title, string description, string textYes, string textNo, Action yesAction, Action noAction) {
-		StartPopup(title, description, textYes, textNo, string.Empty, yesAction, null, noAction);
+		StartPopup(title, description, textYes, string.Empty, textNo, yesAction, null, noAction);
 	}
 
 	public void StartPopup(string title, string description, string textYes, string textYes2, string textNo, Action yesAction, Action yes2Action, Action noAction) {
@@ -88,7 +88,7 @@ public class OS1Popup : MonoBehaviour {
 
 		// An empty label hides that button entirely; Yes is always shown.
 		if (textYes2 != string.Empty) {
-			tmesh = buttonYes2.GetComponentInChildren<SuperTextMesh>();
+			tmesh = buttonYes2.GetComponentInChildren<SuperTextMesh>(true);
 			tmesh.GetLocComponent().SetNewText(textYes2);
 			buttonYes2.gameObject.SetActive(true);
 			buttonYes2.SetButtonActive(true, true);
@@ -97,7 +97,7 @@ public class OS1Popup : MonoBehaviour {
 		}
 
 		if (textNo != string.Empty) {
-			tmesh = buttonNo.GetComponentInChildren<SuperTextMesh>();
+			tmesh = buttonNo.GetComponentInChildren<SuperTextMesh>(true);
 			tmesh.GetLocComponent().SetNewText(textNo);
 			buttonNo.gameObject.SetActive(true);
 			buttonNo.SetButtonActive(true, true);

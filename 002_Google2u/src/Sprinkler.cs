@@ -26,6 +26,8 @@ public class Sprinkler : MonoBehaviour {
 			shaftRot.z = Mathf.Sin(Time.time * speed) * angle;
 			shaft.localRotation = Quaternion.Euler(shaftRot);
 
+			// Back above ground after its sound was stopped and dropped (e.g. launched out of the hole).
+			if(playSound && sprinklerSound == null) sprinklerSound = AudioController.Play("Sprinkler");
 			float oscillate = Mathf.Sin(Time.time * speed);
 			oscillate *= -0.15f;
 			oscillate = 1 + oscillate;

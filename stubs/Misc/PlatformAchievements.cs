@@ -1,5 +1,5 @@
 // Stand-in for the game's platform achievement service (console/store SDK layer, not in the repo): it
-// grants nothing and records what it was told.
+// grants nothing and records what it was told (the unlocks and clears are forgotten on EngineHost.Reset).
 using System.Collections.Generic;
 
 public static class PlatformAchievements
@@ -9,6 +9,11 @@ public static class PlatformAchievements
     public static readonly List<object> unlocked = new List<object>();
     /// <summary>The achievements passed to Clear, in order.</summary>
     public static readonly List<object> cleared = new List<object>();
+
+    static PlatformAchievements()
+    {
+        UnityEngine.EngineHost.Resetting += () => { unlocked.Clear(); cleared.Clear(); };
+    }
 
     public static void Setup()
     {

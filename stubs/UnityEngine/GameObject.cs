@@ -125,9 +125,11 @@ namespace UnityEngine
             return list.ToArray();
         }
 
+        /// <summary>As Unity: the object itself is searched whatever its state, its children only when active
+        /// (or includeInactive).</summary>
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
-            T[] all = GetComponentsInChildren<T>(includeInactive);
+            T[] all = includeInactive || activeInHierarchy ? GetComponentsInChildren<T>(includeInactive) : GetComponents<T>();
             return all.Length > 0 ? all[0] : default(T);
         }
 
