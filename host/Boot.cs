@@ -16,6 +16,7 @@ public static partial class Boot
         RegisterOptions();
         RegisterScreens();
         RegisterStory();
+        RegisterProps();
     }
 
     /// <summary>The boot chain: intro, hud, particles, title screen and the resources Setup loads (Boot.Start.cs).</summary>
@@ -30,6 +31,8 @@ public static partial class Boot
     static partial void RegisterScreens();
     /// <summary>Dialog, texting, cutscenes and music (Boot.Story.cs).</summary>
     static partial void RegisterStory();
+    /// <summary>The props and effects that level pieces load by name (Boot.Props.cs).</summary>
+    static partial void RegisterProps();
 
     /// <summary>A new object, under parent when given.</summary>
     public static GameObject Node(string name, Transform parent = null)

@@ -373,13 +373,10 @@ public class PropTests
         Assert.Equal(0.65f, mesh.parent.localScale.x, 2);
     }
 
-    /// <summary>The collision materials, as the project's Resources folder holds them.</summary>
+    /// <summary>The collision materials, as the start registers them.</summary>
     static Material[] CollisionMaterials()
     {
-        Material outer = new Material(Shader.Find("Collision")), camera = new Material(Shader.Find("CollisionCamera"));
-        EngineHost.RegisterResource("Materials/Collision", () => outer);
-        EngineHost.RegisterResource("Materials/CollisionCamera", () => camera);
-        return new[] { outer, camera };
+        return new[] { Resources.Load<Material>("Materials/Collision"), Resources.Load<Material>("Materials/CollisionCamera") };
     }
 
     [Fact]

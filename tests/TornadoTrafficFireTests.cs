@@ -15,17 +15,6 @@ public class TornadoTrafficFireTests
     static void Scene(Action build, bool inLevel = true)
     {
         World.Reset();
-        EngineHost.RegisterResource("Particles/Fire Particles", () => EngineHost.CreatePrefab("Fire Particles").AddComponent<ParticleSystem>().gameObject);
-        EngineHost.RegisterResource("Props/Rocket", () =>
-        {
-            GameObject r = EngineHost.CreatePrefab("Rocket");
-            RocketProjectile p = r.AddComponent<RocketProjectile>();
-            p.explosionParticles = Child(r, "Explosion").AddComponent<ParticleSystem>();
-            p.trailParticles = Child(r, "Trail").AddComponent<ParticleSystem>();
-            r.AddComponent<BoxCollider>().isTrigger = true;
-            r.AddComponent<MeshRenderer>();
-            return r;
-        });
         EngineHost.RegisterScene("issue12", build);
         if (inLevel)
         {
