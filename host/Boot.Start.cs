@@ -30,8 +30,14 @@ public static partial class Boot
             Set(pm, "p_Impact", Part<ParticleSystem>("Impact", pm.transform));
             Set(pm, "p_DustPuff", Part<ParticleSystem>("DustPuff", pm.transform));
         });
-        // The title screen scene shows the (persistent) title screen when it opens.
-        EngineHost.RegisterScene("titlescreen", () => Part<SceneEvent>("TitleScreenScene").onStart = () => RM.titleScreen.SetTitleScreen(true));
+        // The title screen scene: its camera, and it shows the (persistent) title screen when it opens.
+        EngineHost.RegisterScene("titlescreen", () =>
+        {
+            Camera cam = Part<Camera>("Main Camera");
+            cam.tag = "MainCamera";
+            cam.gameObject.AddComponent<RegisterCamera>().cameraType = CameraType.camera;
+            Part<SceneEvent>("TitleScreenScene").onStart = () => RM.titleScreen.SetTitleScreen(true);
+        });
     }
 
     static void BuildIntro()
@@ -162,13 +168,13 @@ public static partial class Boot
         popup.buttonNo = MenuButton("No", w, popup.OnPressNoButton);
     }
 
-    /// <summary>A menu button: a ButtonDeluxe with its collider and text, pressing it calls onPress.</summary>
+    /// <summary>A menu button: a ButtonDeluxe with its collider, content and label, pressing it calls onPress.</summary>
     public static ButtonDeluxe MenuButton(string name, Transform parent, UnityEngine.Events.UnityAction onPress)
     {
         ButtonDeluxe b = Part<ButtonDeluxe>(name, parent);
         b.gameObject.AddComponent<BoxCollider>();
         b.content = Node("Content", b.transform).transform;
-        b._stm = Part<SuperTextMesh>("Text", b.content);
+        b._stm = b.gameObject.AddComponent<SuperTextMesh>();
         b.onTouch.AddListener(onPress);
         return b;
     }

@@ -1,8 +1,8 @@
 // Dialog, texting, cutscenes and music: the HUD's phone (TextingManager), the part the HUD holds beside the core's
-// dialog system, music manager and game UI, and what the core's dialog needs more: its text reads out over time and
-// its Next button moves the dialog on. The phone's canvas holds the message templates it copies (a CanvasGroup
-// with its bubble Image, and the text), the two portraits, the reply buttons, the typing dots and the close button; the
-// phone body has its two materials. Plainest working form: what the code looks up or dereferences.
+// dialog system, music manager and game UI, and what the core's dialog needs more: its text reads out over time
+// and its Next button moves the dialog on. The phone's canvas holds the message templates it copies (a CanvasGroup
+// with its bubble Image, and the text), the two portraits, the reply buttons, the typing dots and the close
+// button; the phone body has its two materials. Plainest working form: what the code looks up or dereferences.
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -8,13 +8,11 @@ public class OptionsTests
 {
     static string Active { get { return UnitySceneManager.GetActiveScene().name; } }
 
-    /// <summary>Boots to the title screen; the title scene's own camera is added as the scene holds it
-    /// (the pause menu copies the main camera into its background).</summary>
+    /// <summary>Boots to the title screen.</summary>
     static OS1TitleScreen BootToTitle()
     {
         UnitySceneManager.LoadScene(Boot.IntroScene);
         World.Until(() => Active == "titlescreen", 1000);
-        Boot.Part<Camera>("Main Camera").gameObject.AddComponent<RegisterCamera>().cameraType = CameraType.camera;
         World.Frames(5);
         return RM.titleScreen;
     }

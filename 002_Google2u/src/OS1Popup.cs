@@ -88,7 +88,7 @@ public class OS1Popup : MonoBehaviour {
 
 		// An empty label hides that button entirely; Yes is always shown.
 		if (textYes2 != string.Empty) {
-			tmesh = buttonYes2.GetComponentInChildren<SuperTextMesh>(true);
+			tmesh = buttonYes2.GetComponentInChildren<SuperTextMesh>();
 			tmesh.GetLocComponent().SetNewText(textYes2);
 			buttonYes2.gameObject.SetActive(true);
 			buttonYes2.SetButtonActive(true, true);
@@ -97,7 +97,7 @@ public class OS1Popup : MonoBehaviour {
 		}
 
 		if (textNo != string.Empty) {
-			tmesh = buttonNo.GetComponentInChildren<SuperTextMesh>(true);
+			tmesh = buttonNo.GetComponentInChildren<SuperTextMesh>();
 			tmesh.GetLocComponent().SetNewText(textNo);
 			buttonNo.gameObject.SetActive(true);
 			buttonNo.SetButtonActive(true, true);
