@@ -18,7 +18,6 @@ public static partial class Boot
 
     static partial void RegisterScreens()
     {
-        EngineHost.RegisterResource("DeliveryEditor", BuildDeliveryData);
         // The results scene: its Setup (played on its own, it starts the game; reached from a level, it goes),
         // its camera and the character falling past the desk, handing over to the HUD's results screen.
         EngineHost.RegisterScene("results", () =>
@@ -31,12 +30,10 @@ public static partial class Boot
         });
     }
 
-    /// <summary>The delivery list with each delivery's data: the falling character, the items collected there
-    /// and XP for the deliveries before the last (the last one completes the game).</summary>
-    static Object BuildDeliveryData()
+    /// <summary>Each delivery's data: the falling character, the items collected there and XP for the deliveries
+    /// before the last (the last one completes the game).</summary>
+    static partial void DressDeliveries(List<OS1Delivery> list)
     {
-        GameObject editor = (GameObject)BuildDeliveryEditor();
-        List<OS1Delivery> list = editor.GetComponent<OS1DeliveryEditor>().deliveryList;
         for (int i = 0; i < list.Count; i++)
         {
             OS1Delivery d = list[i];
@@ -45,7 +42,6 @@ public static partial class Boot
             d.earnsRaccoonXP = !d.completesGame;
             foreach (string name in DeliveryItems[i]) d.inventory.Add(InventoryItemAsset(name));
         }
-        return editor;
     }
 
     /// <summary>An item asset with its prop (a model shown spinning in the collection).</summary>
@@ -106,14 +102,6 @@ public static partial class Boot
         }
     }
 
-    /// <summary>A HUD tab button that slides between its states.</summary>
-    static OS1HudStateButton HudTab(string name, Transform parent, UnityEngine.Events.UnityAction onPress)
-    {
-        OS1HudStateButton b = Part<OS1HudStateButton>(name, parent);
-        b.buttonHolder = Node("Holder", b.transform);
-        b._button = MenuButton("Button", b.buttonHolder.transform, onPress);
-        return b;
-    }
 
     /// <summary>The level select: its back tab, arrows and play button, the background it fades in, the level's
     /// thumbnail, name, character and the progress line.</summary>
@@ -123,7 +111,7 @@ public static partial class Boot
         ls.levelSelectHolder = Node("Holder", ls.transform).transform;
         Transform h = ls.levelSelectHolder;
         ls.levelText = Part<SuperTextMesh>("LevelText", ls.transform);
-        ls.navButtonBack = HudTab("Back", h, ls.OnPressButtonBack);
+        ls.navButtonBack = StateButton("Back", h, ls.OnPressButtonBack);
         MenuButton("Left", h, () => ls.OnPressButtonNavigate(-1));
         MenuButton("Right", h, () => ls.OnPressButtonNavigate(1));
         ls.playButton = MenuButton("Play", h, ls.OnPressButtonPlay);
@@ -233,7 +221,7 @@ public static partial class Boot
         inv.uiItemTemplate = ItemTemplate(Prefab<OS1ItemUI>("ItemUI"), OS1ItemUI.UIType.TrashopediaItem).gameObject;
         inv.itemSplineLeft = CollectionSpline("SplineLeft", w, -8f, -2f);
         inv.itemSplineRight = CollectionSpline("SplineRight", w, 2f, 8f);
-        inv.hudButtonHide = HudTab("Close", w, () => RM.pauseMenu.OnPressCloseTrashopediaButton());
+        inv.hudButtonHide = StateButton("Close", w, () => RM.pauseMenu.OnPressCloseTrashopediaButton());
         inv.inspectionWindow = Node("Inspection", w);
         Transform insp = inv.inspectionWindow.transform;
         inv.inspectionTextName = Part<SuperTextMesh>("Name", insp);

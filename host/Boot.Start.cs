@@ -76,8 +76,12 @@ public static partial class Boot
             d.permitsLaunch = i > 0;
             editor.deliveryList.Add(d);
         }
+        DressDeliveries(editor.deliveryList);
         return editor.gameObject;
     }
+
+    /// <summary>The rest of each delivery's data, given by the part that uses it (Boot.Screens.cs).</summary>
+    static partial void DressDeliveries(List<OS1Delivery> deliveries);
 
     static void BuildHud()
     {

@@ -12,9 +12,6 @@ public class ScreensTests
     static List<OS1Delivery> Save(int deliveryIndex, bool complete = false)
     {
         World.Reset();
-        // The level select's list is cached once per run of the game: a new world starts a new run.
-        typeof(DataManager).GetField("deliveryListLevelSelect", System.Reflection.BindingFlags.NonPublic
-            | System.Reflection.BindingFlags.Static).SetValue(null, null);
         DataManager.Initialize();
         DataManager.SetCurrentDelivery(deliveryIndex);
         DataManager.SetGameComplete(complete ? 1 : 0);

@@ -9,7 +9,7 @@ public static class World
     static readonly Assembly GameAssembly = typeof(RM).Assembly;
 
     /// <summary>Resets the engine stand-in, forgets the game's static references to objects of the last world
-    /// (all of RM, and the singletons), points the save folder at a new empty folder, and registers the start's scenes
+    /// (all of RM, DataManager's data and the singletons), points the save folder at a new empty folder, and registers the start's scenes
     /// and resources (Boot.Register).</summary>
     public static void Reset()
     {
@@ -20,7 +20,8 @@ public static class World
             foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
             {
                 if (f.IsLiteral || f.IsInitOnly) continue;
-                if (t == typeof(RM)) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+                if (t == typeof(DataManager) && !f.FieldType.IsValueType) f.SetValue(null, null); // read again by Initialize
+                else if (t == typeof(RM)) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
                 else if (typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);
             }
         }
