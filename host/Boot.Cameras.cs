@@ -1,6 +1,6 @@
-// Cameras, the cursor and pressing things: the prefabs their code loads by name. The camera labels
-// (CameraLabelUI puts one on the HUD camera per label), InputDrag's drag plane and the collision
-// material CameraLevelBoundaries gives its colliders. Plainest working form: what the code looks up.
+// Cameras and pressing things: a scene's main camera, and the prefabs their code loads by name: the camera
+// labels (CameraLabelUI puts one on the HUD camera per label), InputDrag's drag plane and the collision material
+// CameraLevelBoundaries gives its colliders. Plainest working form.
 using UnityEngine;
 
 public static partial class Boot
@@ -22,6 +22,15 @@ public static partial class Boot
         // InputDrag's own plane, kept hidden under it (the level's drag planes catch the pointer).
         EngineHost.RegisterResource("DragPlane", () => EngineHost.CreatePrefab("DragPlane"));
         EngineHost.RegisterResource("Materials/Collision", () => new Material(Shader.Find("Standard")));
+    }
+
+    /// <summary>A scene's main camera, registered as the game's camera.</summary>
+    public static Camera MainCamera()
+    {
+        Camera cam = Part<Camera>("Main Camera");
+        cam.tag = "MainCamera";
+        cam.gameObject.AddComponent<RegisterCamera>().cameraType = CameraType.camera;
+        return cam;
     }
 
     /// <summary>A camera label: a button on the buttons layer (11) that HolePositionRaycast presses

@@ -23,7 +23,7 @@ public static partial class Boot
         EngineHost.RegisterScene("results", () =>
         {
             Part<Setup>("_Setup");
-            Part<Camera>("Main Camera").gameObject.AddComponent<RegisterCamera>().cameraType = CameraType.camera;
+            MainCamera();
             FallManager fall = Part<FallManager>("FallManager");
             fall.characterHolder = Node("CharacterHolder", fall.transform).transform;
             Node("DeskCharacter", fall.characterHolder);

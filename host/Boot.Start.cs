@@ -33,9 +33,7 @@ public static partial class Boot
         // The title screen scene: its camera, and it shows the (persistent) title screen when it opens.
         EngineHost.RegisterScene("titlescreen", () =>
         {
-            Camera cam = Part<Camera>("Main Camera");
-            cam.tag = "MainCamera";
-            cam.gameObject.AddComponent<RegisterCamera>().cameraType = CameraType.camera;
+            MainCamera();
             Part<SceneEvent>("TitleScreenScene").onStart = () => RM.titleScreen.SetTitleScreen(true);
         });
     }

@@ -2,7 +2,7 @@
 // No device exists: the host or a test sets the keyboard/mouse/touch state with the Set* methods below, and the
 // state is latched at the start of each frame (EngineHost.BeforeUpdate), so GetKeyDown/GetKeyUp and friends are
 // true during the one frame in which the latched state changed. By default nothing is pressed; EngineHost.Reset
-// releases everything.
+// releases everything. As Unity does, a left press over a collider seen through the main camera sends it OnMouseDown.
 using System;
 using System.Collections.Generic;
 
