@@ -32,11 +32,11 @@ public static partial class Boot
 
     /// <summary>Each delivery's data: the falling character, the items collected there and XP for the deliveries
     /// before the last (the last one completes the game).</summary>
-    static partial void DressDeliveries(List<OS1Delivery> list)
+    static partial void DressDeliveries(List<OS1Delivery> deliveries)
     {
-        for (int i = 0; i < list.Count; i++)
+        for (int i = 0; i < deliveries.Count; i++)
         {
-            OS1Delivery d = list[i];
+            OS1Delivery d = deliveries[i];
             d.customerFallingPrefab = Prefab<Animator>("Customer" + (i + 1)).gameObject;
             Visual("Body", d.customerFallingPrefab.transform);
             d.earnsRaccoonXP = !d.completesGame;

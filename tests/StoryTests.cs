@@ -428,7 +428,7 @@ public class StoryTests
         music.StopMusic();
         music.SetMusic(MusicTrack.None);
         Assert.Contains("No music track found", World.Log(music.StartMusic));
-        Assert.Empty(Object.FindObjectsOfType<AudioObject>().Where(o => o.audioID.StartsWith("mus_") && o.IsPlaying()));
+        Assert.DoesNotContain(Object.FindObjectsOfType<AudioObject>(), o => o.audioID.StartsWith("mus_") && o.IsPlaying());
 
         // A level's game music plays its track; a menu scene's menu music removes it before it plays and stays.
         GameMusic game = Boot.Part<GameMusic>("GameMusic");
