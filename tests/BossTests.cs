@@ -64,19 +64,29 @@ public class BossTests
         return t;
     }
 
-    /// <summary>The level's shared parts: save data, cameras, rumble, status bars, overlays, dialog, cement and the hole.</summary>
-    static void Level()
+    /// <summary>The level's shared parts: save data, cameras, rumble, status bars, overlays, dialog, cement and the hole.
+    /// On the start (onHud) the HUD holds the save data, rumble, bars, overlays and dialog, and Game makes the hole.</summary>
+    static void Level(bool onHud = false)
     {
-        DataManager.InitializeSaveData();
+        if (!onHud) DataManager.InitializeSaveData();
         RM.mainCameraHolder = new GameObject("Main Camera Holder").transform;
         RM.mainCamera = Add<Camera>(Obj("Main Camera", RM.mainCameraHolder));
         RM.mainCamera.gameObject.SetActive(true);
-        RM.raycast = Make<HolePositionRaycast>("Raycast", r => r.enabled = false);
+        if (!onHud) RM.raycast = Make<HolePositionRaycast>("Raycast", r => r.enabled = false);
         var cams = Make<CameraManager>("Camera Manager");
         var btcs = new ButtonToCam[4];
         for (int i = 0; i < btcs.Length; i++) btcs[i] = Make<ButtonToCam>("Cam " + i, b => b.easeSpeed = 0.1f);
         cams.SetGameCameras(btcs);
         Make<CameraLevelBoundaries>("Camera Bounds");
+        var ground = Add<BoxCollider>(new GameObject("Ground"), b => b.size = new Vector3(100, 1, 100));
+        Rend(null, ground.gameObject);
+        ground.gameObject.layer = 8;
+        ground.transform.position = Vector3.down * 0.5f;
+        if (onHud)
+        {
+            Utils.CreateObjectFromResources("_GameManager", "_GameManager", null);   // as LevelSettings makes it
+            return;
+        }
         Make<OS1RumbleManager>("Rumble");
         Make<MusicManager>("Music");
         Make<OS1OverlayManager>("Overlays", o => o.overlays.Add(new GameOverlay { type = OS1OverlayManager.OverlayType.ActionLines, r = Rend("Action Lines") }));
@@ -92,10 +102,6 @@ public class BossTests
         Utils.CreateObjectFromResources("SubstanceManager", "SubstanceManager", hole.transform);
         RM.SetHole(hole.transform, hole.GetComponentInChildren<HoleMovement>(), hole.GetComponentInChildren<HoleContents>(),
             hole.GetComponentInChildren<HoleScale>(), hole.GetComponentInChildren<HoleShake>(), hole.GetComponentInChildren<HoleTriggerTop>());
-        var ground = Add<BoxCollider>(new GameObject("Ground"), b => b.size = new Vector3(100, 1, 100));
-        Rend(null, ground.gameObject);
-        ground.gameObject.layer = 8;
-        ground.transform.position = Vector3.down * 0.5f;
     }
 
     /// <summary>The state a component's private MonsterLove state machine is in.</summary>
@@ -139,9 +145,9 @@ public class BossTests
 
     /// <summary>The boss level: the boss quadcopter with its bombs and cement gun, and BossFight with its cutscenes,
     /// positions and the upgrade path.</summary>
-    static BossFight Arena(Action<BossFight> set = null)
+    static BossFight Arena(Action<BossFight> set = null, bool onHud = false)
     {
-        Level();
+        Level(onHud);
         GameObject bomb = Body("Bomb", Vector3.zero);
         Add<BossBomb>(bomb, b => b.fuseTime = 3f);
 
@@ -266,6 +272,52 @@ public class BossTests
         World.Frames(100);
         Assert.InRange(Bar(OS1StatusBarsManager.Type.PlayerHP), 0.76f, 0.78f);
     }
+
+    [Fact]
+    public void J25_BossFight_OnTheStart_TheFirstGameOverPlaysItsDelivery_ALaterOneResetsTheLevel()
+    {
+        World.Reset();
+        UnityEngine.SceneManagement.SceneManager.LoadScene(Boot.IntroScene);
+        World.Until(() => ActiveScene() == "titlescreen", 1000);
+        // The boss level (the test's own scene): the fight starts as it opens, and one attack on the hole ends it.
+        OS1Delivery over = ScriptableObject.CreateInstance<OS1Delivery>();
+        over.name = "GameOver";
+        over.scene = "scn_gameover";
+        over.index = Boot.DeliveryScenes.Length;
+        BossFight fight = null;
+        EngineHost.RegisterScene("scn_boss", () =>
+        {
+            fight = Arena(f => { f.playerHitsBeforeGameOver = 1; f.gameOverDelivery = over; }, true);
+            Boot.Part<SceneEvent>("Fight Trigger").onStart = fight.StartBossFight;
+        });
+        BossFight GameOver()
+        {
+            RM.sceneManager.OnQueueLevel("scn_boss");
+            RM.sceneManager.OnPlayQueuedLevel();
+            World.Until(() => fight != null && State(fight) == BossFight.States.GameOver, 1500);
+            Assert.True(fight.gameOverCutscene.GetIsPlaying());
+            return fight;
+        }
+
+        // The first game over saves that it was seen and plays the game over delivery.
+        GameOver();
+        Assert.False(DataManager.GetHasSeenGameOverCutscene());
+        World.Until(() => ActiveScene() == "scn_gameover" && !RM.sceneManager.GetIsLoadingScene(), 300);
+        Assert.True(DataManager.GetHasSeenGameOverCutscene());
+        Assert.Equal(over.index, DataManager.GetCurrentDelivery());
+
+        // A later one resets the game: the level reloads at once with a new Game and a new fight.
+        Game game = RM.game;
+        BossFight first = GameOver();
+        World.Until(() => fight != first, 150);
+        Assert.Equal("scn_boss", ActiveScene());
+        Assert.True(game == null && RM.game != null);
+        Assert.Equal(BossFight.States.Hidden, State(fight));
+        DataManager.InitializeSaveData();                   // as the next launch reads the save
+        Assert.True(DataManager.GetHasSeenGameOverCutscene());
+    }
+
+    static string ActiveScene() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 
     [Fact]
     public void BossBomb_CollectedBeforeItsFuseEnds_WaitsUntilItIsThrownOntoTheGround()
