@@ -1,6 +1,6 @@
-// Cameras and pressing things: a scene's main camera, and the prefabs their code loads by name: the camera
-// labels (CameraLabelUI puts one on the HUD camera per label), InputDrag's drag plane and the collision material
-// CameraLevelBoundaries gives its colliders. Plainest working form.
+// Cameras, the cursor and pressing things: the HUD camera's cursor, a scene's main camera, and the prefabs their
+// code loads by name: the camera labels (CameraLabelUI puts one on the HUD camera per label), InputDrag's drag
+// plane and the collision material CameraLevelBoundaries gives its colliders. Plainest working form.
 using UnityEngine;
 
 public static partial class Boot
@@ -22,6 +22,20 @@ public static partial class Boot
         // InputDrag's own plane, kept hidden under it (the level's drag planes catch the pointer).
         EngineHost.RegisterResource("DragPlane", () => EngineHost.CreatePrefab("DragPlane"));
         EngineHost.RegisterResource("Materials/Collision", () => new Material(Shader.Find("Standard")));
+    }
+
+    /// <summary>The cursor drawn by the HUD camera: its holder, squish holder and one look per cursor type.</summary>
+    static partial void BuildHudCameras(Transform hud)
+    {
+        CursorManager cursor = hud.Find("HUDCamera").gameObject.AddComponent<CursorManager>();
+        cursor.cursorHolder = Node("Cursor", cursor.transform).transform;
+        cursor.cursorSquishHolder = Node("Squish", cursor.cursorHolder).transform;
+        cursor.cursorNormal = Visual("Normal", cursor.cursorSquishHolder).transform;
+        cursor.cursorAction = Visual("Action", cursor.cursorSquishHolder).transform;
+        cursor.cursorCamera = Visual("Camera", cursor.cursorSquishHolder).transform;
+        cursor.cursorKey = Visual("Key", cursor.cursorSquishHolder).transform;
+        cursor.cursorHole = Visual("Hole", cursor.cursorSquishHolder).transform;
+        cursor.mask = 1 << 11;
     }
 
     /// <summary>A scene's main camera, registered as the game's camera.</summary>

@@ -22,6 +22,7 @@ public static partial class Boot
         });
         EngineHost.RegisterScene("scn_credits", () =>
         {
+            MainCamera();
             OS1Credits credits = Part<OS1Credits>("Credits");
             credits.textMesh = Part<SuperTextMesh>("Text", credits.transform);
             credits.credits = new[] { new OS1Credits.OS1SKUCredits

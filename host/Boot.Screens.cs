@@ -28,6 +28,14 @@ public static partial class Boot
             fall.characterHolder = Node("CharacterHolder", fall.transform).transform;
             Node("DeskCharacter", fall.characterHolder);
         });
+        // The underground scene before each delivery: its camera, and its location display's event, which plays
+        // the delivery's message or goes on to the delivery's scene.
+        EngineHost.RegisterScene("999ft", () =>
+        {
+            MainCamera();
+            OS1UndergroundManager underground = Part<OS1UndergroundManager>("UndergroundManager");
+            Part<SceneEvent>("LocationDisplay").onStart = underground.PlayCurrentDeliveryMessage;
+        });
     }
 
     /// <summary>Each delivery's data: the falling character, the items collected there and XP for the deliveries

@@ -41,6 +41,7 @@ public static partial class Boot
     static void BuildIntro()
     {
         Part<Setup>("_Setup");
+        MainCamera();
         GameLoaderScreens loader = Part<GameLoaderScreens>("GameLoaderScreens");
         loader.timePerTitle = 2f;
         loader._debugWaitLoad = false;

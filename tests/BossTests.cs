@@ -285,6 +285,7 @@ public class BossTests
         over.scene = "scn_gameover";
         over.index = Boot.DeliveryScenes.Length;
         BossFight fight = null;
+        EngineHost.RegisterScene("scn_gameover", () => Boot.MainCamera());
         EngineHost.RegisterScene("scn_boss", () =>
         {
             fight = Arena(f => { f.playerHitsBeforeGameOver = 1; f.gameOverDelivery = over; }, true);

@@ -110,6 +110,7 @@ public class ScreensTests
         r.doneButton.Do();
         World.Until(() => Scene() == "999ft", 600);
         Assert.Equal(2, DataManager.GetCurrentDelivery());
+        World.Until(() => Scene() == Boot.DeliveryScenes[2], 300);   // the underground goes on to that delivery
     }
 
     [Fact]
