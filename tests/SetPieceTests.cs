@@ -76,17 +76,6 @@ public class SetPieceTests
         off.SetActive(false);
         RM.levelSettings = off.AddComponent<LevelSettings>();
         RM.raycast = off.AddComponent<HolePositionRaycast>();
-        foreach (string p in new[] { "Heart Particles 3d", "Heart Emit Particles 3d", "Dirt Particles", "Smoke Particles", "Feather Particles", "Smoke Trail" })
-        {
-            if (Resources.Load("Particles/" + p) != null) continue;
-            EngineHost.RegisterResource("Particles/" + p, () =>
-            {
-                GameObject prefab = EngineHost.CreatePrefab(p);
-                ParticleSystem ps = prefab.AddComponent<ParticleSystem>();
-                if (p == "Smoke Trail") prefab.AddComponent<SmokeTrail>().fireParticles = ps;
-                return prefab;
-            });
-        }
         GameObject hole = Go("PlayerHole");
         HoleScale scale = hole.AddComponent<HoleScale>();
         scale.holeMesh = Go("Hole Mesh", hole.transform).transform;

@@ -38,12 +38,6 @@ public class AudioObject : MonoBehaviour
     /// <summary>Seconds into the clip.</summary>
     public float audioTime { get; private set; }
 
-    /// <summary>The volume heard: volume x fade x category volume.</summary>
-    public float volumeTotal
-    {
-        get { return volume * fade * (category != null ? category.Volume : 1f); }
-    }
-
     internal void Begin(AudioController owner, string id, AudioCategory cat, AudioSubItem sub, float length, bool loops, float vol, float delaySeconds, float startTime)
     {
         controller = owner;

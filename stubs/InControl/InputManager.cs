@@ -49,11 +49,6 @@ namespace InControl
             }
         }
 
-        public static void DetachDevice(InputDevice device)
-        {
-            devices.Remove(device);
-        }
-
         internal static void AttachPlayerActionSet(PlayerActionSet set)
         {
             actionSets.Add(set);

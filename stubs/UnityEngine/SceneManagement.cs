@@ -21,10 +21,7 @@ namespace UnityEngine.SceneManagement
         public string name { get { return Data?.name; } }
         public string path { get { return Data?.path; } }
         public int buildIndex { get { return Data != null ? Data.buildIndex : -1; } }
-        public bool isLoaded { get { return Data != null && Data.loaded; } }
-        public int rootCount { get { return Data != null ? Data.roots.Count : 0; } }
         public bool IsValid() { return Data != null; }
-        public GameObject[] GetRootGameObjects() { return Data != null ? Data.roots.ToArray() : new GameObject[0]; }
 
         public static bool operator ==(Scene lhs, Scene rhs) { return lhs.m_Handle == rhs.m_Handle; }
         public static bool operator !=(Scene lhs, Scene rhs) { return lhs.m_Handle != rhs.m_Handle; }
@@ -39,11 +36,7 @@ namespace UnityEngine.SceneManagement
         public static event Action<Scene> sceneUnloaded;
         public static event Action<Scene, Scene> activeSceneChanged;
 
-        /// <summary>Loaded (and loading) scenes, without the DontDestroyOnLoad scene.</summary>
-        public static int sceneCount { get { return Scenes.s_Loaded.Count; } }
-
         public static Scene GetActiveScene() { return new Scene(Scenes.s_Active.handle); }
-        public static Scene GetSceneAt(int index) { return new Scene(Scenes.s_Loaded[index].handle); }
 
         public static Scene GetSceneByName(string name)
         {
@@ -52,14 +45,6 @@ namespace UnityEngine.SceneManagement
                 if (s.name == name) return new Scene(s.handle);
             }
             return default(Scene);
-        }
-
-        public static bool SetActiveScene(Scene scene)
-        {
-            SceneData s = Scenes.Get(scene.handle);
-            if (s == null || !s.loaded || s.isDontDestroy) return false;
-            Scenes.SetActive(s);
-            return true;
         }
 
         public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) { Scenes.QueueLoad(sceneName, mode, false); }

@@ -26,16 +26,6 @@ namespace UnityEngine.Events
             listeners.Add(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            if (listeners != null) listeners.RemoveAll(a => a.Equals(call));
-        }
-
-        public void RemoveAllListeners()
-        {
-            if (listeners != null) listeners.Clear();
-        }
-
         /// <summary>Calls the listeners present when the invoke starts, in the order added. A listener that throws
         /// is printed and counted like a script exception (EngineHost.ExceptionCount); the next one still runs.</summary>
         public void Invoke()

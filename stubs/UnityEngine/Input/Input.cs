@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Input (the legacy input manager), Touch and TouchPhase (a stand-in, not Unity's code).
-// No device exists: the host or a test sets the keyboard/mouse/touch state with the Set* methods below, and the
+// No device exists: the host or a test sets the keyboard/mouse state with the Set* methods below, and the
 // state is latched at the start of each frame (EngineHost.BeforeUpdate), so GetKeyDown/GetKeyUp and friends are
 // true during the one frame in which the latched state changed. By default nothing is pressed; EngineHost.Reset
 // releases everything. As Unity does, a left press over a collider seen through the main camera sends it OnMouseDown.
@@ -12,7 +12,6 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public TouchPhase phase { get; set; }
     }
@@ -34,7 +33,6 @@ namespace UnityEngine
 
         static readonly HashSet<KeyCode> pending = new HashSet<KeyCode>(), held = new HashSet<KeyCode>(), before = new HashSet<KeyCode>();
         static readonly Dictionary<string, float> axes = new Dictionary<string, float>(StringComparer.OrdinalIgnoreCase);
-        static readonly List<Touch> pendingTouches = new List<Touch>(), touchList = new List<Touch>();
         static Vector3 pendingMouse, mouse, lastMouse;
         static float horizontal, vertical;
 
@@ -70,19 +68,10 @@ namespace UnityEngine
             axes[axisName] = Math.Clamp(value, -1f, 1f);
         }
 
-        /// <summary>Sets the touches on screen. After each frame, Began/Moved touches become Stationary and
-        /// Ended/Canceled ones are lifted, so a caller only sets a touch again when it moves or ends.</summary>
-        public static void SetTouches(params Touch[] touches)
-        {
-            pendingTouches.Clear();
-            pendingTouches.AddRange(touches);
-        }
-
         /// <summary>Releases every key, button, axis and touch and puts the mouse at (0, 0) (EngineHost.Reset calls it).</summary>
         public static void ReleaseAll()
         {
             pending.Clear(); held.Clear(); before.Clear(); axes.Clear();
-            pendingTouches.Clear(); touchList.Clear();
             pendingMouse = mouse = lastMouse = Vector3.zero;
             horizontal = vertical = 0f;
         }
@@ -92,15 +81,6 @@ namespace UnityEngine
             before.Clear(); before.UnionWith(held);
             held.Clear(); held.UnionWith(pending);
             lastMouse = mouse; mouse = pendingMouse;
-            touchList.Clear(); touchList.AddRange(pendingTouches);
-            pendingTouches.Clear();
-            foreach (Touch t in touchList)
-            {
-                if (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled) continue;
-                Touch next = t;
-                next.phase = TouchPhase.Stationary;
-                pendingTouches.Add(next);
-            }
             float dt = Time.unscaledDeltaTime;
             horizontal = Smooth(horizontal, KeyAxis(KeyCode.RightArrow, KeyCode.D, KeyCode.LeftArrow, KeyCode.A), dt);
             vertical = Smooth(vertical, KeyAxis(KeyCode.UpArrow, KeyCode.W, KeyCode.DownArrow, KeyCode.S), dt);
@@ -139,7 +119,6 @@ namespace UnityEngine
 
         public static bool GetButton(string buttonName) { return Array.Exists(Button(buttonName), GetKey); }
         public static bool GetButtonDown(string buttonName) { return Array.Exists(Button(buttonName), GetKeyDown); }
-        public static bool GetButtonUp(string buttonName) { return Array.Exists(Button(buttonName), GetKeyUp); }
 
         static KeyCode[] Button(string name)
         {
@@ -150,7 +129,6 @@ namespace UnityEngine
         }
 
         public static float GetAxis(string axisName) { return Axis(axisName, false); }
-        public static float GetAxisRaw(string axisName) { return Axis(axisName, true); }
 
         static float Axis(string name, bool raw)
         {
@@ -171,12 +149,12 @@ namespace UnityEngine
             return stick && Math.Abs(extra) > Math.Abs(value) ? extra : value;
         }
 
-        public static int touchCount { get { return touchList.Count; } }
+        /// <summary>No touch screen exists here: no touch is ever down.</summary>
+        public static int touchCount { get { return 0; } }
 
         public static Touch GetTouch(int index)
         {
-            if (index < 0 || index >= touchList.Count) throw new ArgumentException("Index out of bounds.");
-            return touchList[index];
+            throw new ArgumentException("Index out of bounds.");
         }
     }
 }

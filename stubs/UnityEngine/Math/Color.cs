@@ -52,8 +52,6 @@ namespace UnityEngine
             }
         }
 
-        public float maxColorComponent { get { return Math.Max(Math.Max(r, g), b); } }
-
         public static Color Lerp(Color a, Color b, float t) { return LerpUnclamped(a, b, Mathf.Clamp01(t)); }
 
         public static Color LerpUnclamped(Color a, Color b, float t)
@@ -89,24 +87,6 @@ namespace UnityEngine
                 c.b = Mathf.Clamp01(c.b);
             }
             return c;
-        }
-
-        public static void RGBToHSV(Color rgbColor, out float H, out float S, out float V)
-        {
-            float max = rgbColor.maxColorComponent, min = Math.Min(Math.Min(rgbColor.r, rgbColor.g), rgbColor.b);
-            float delta = max - min;
-            V = max;
-            S = max > 0f ? delta / max : 0f;
-            if (delta <= 0f)
-            {
-                H = 0f;
-                return;
-            }
-            if (max == rgbColor.r) H = (rgbColor.g - rgbColor.b) / delta;
-            else if (max == rgbColor.g) H = 2f + (rgbColor.b - rgbColor.r) / delta;
-            else H = 4f + (rgbColor.r - rgbColor.g) / delta;
-            H /= 6f;
-            if (H < 0f) H += 1f;
         }
 
         public static Color operator +(Color a, Color b) { return new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a); }

@@ -55,12 +55,6 @@ namespace UnityEngine
             }
         }
 
-        public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys)
-        {
-            this.colorKeys = colorKeys;
-            this.alphaKeys = alphaKeys;
-        }
-
         /// <summary>The colour at time 0..1: keys blended linearly, held before the first and after the last key.</summary>
         public Color Evaluate(float time)
         {

@@ -62,11 +62,6 @@ namespace UnityEngine
         public Vector4 GetColumn(int index) { return new Vector4(this[0, index], this[1, index], this[2, index], this[3, index]); }
         public Vector4 GetRow(int index) { return new Vector4(this[index, 0], this[index, 1], this[index, 2], this[index, 3]); }
 
-        public void SetColumn(int index, Vector4 column)
-        {
-            this[0, index] = column.x; this[1, index] = column.y; this[2, index] = column.z; this[3, index] = column.w;
-        }
-
         /// <summary>Translation, then rotation, then scale applied to a point: pos + q * Scale(s, p).</summary>
         public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
         {
@@ -103,13 +98,6 @@ namespace UnityEngine
             m.m23 = -(zFar + zNear) / (zFar - zNear);
             return m;
         }
-
-        public Matrix4x4 transpose
-        {
-            get { return new Matrix4x4(GetRow(0), GetRow(1), GetRow(2), GetRow(3)); }
-        }
-
-        public float determinant { get { return Cofactors(out _); } }
 
         /// <summary>The inverse; the zero matrix when this one is singular (as Unity).</summary>
         public Matrix4x4 inverse
@@ -150,13 +138,6 @@ namespace UnityEngine
             return s0 * c5 - s1 * c4 + s2 * c3 + s3 * c2 - s4 * c1 + s5 * c0;
         }
 
-        /// <summary>Transforms a point with the full matrix, dividing by w (for projections).</summary>
-        public Vector3 MultiplyPoint(Vector3 p)
-        {
-            float w = m30 * p.x + m31 * p.y + m32 * p.z + m33;
-            return MultiplyPoint3x4(p) / w;
-        }
-
         /// <summary>Transforms a point by the affine part (no projection).</summary>
         public Vector3 MultiplyPoint3x4(Vector3 p)
         {
@@ -164,15 +145,6 @@ namespace UnityEngine
                 m00 * p.x + m01 * p.y + m02 * p.z + m03,
                 m10 * p.x + m11 * p.y + m12 * p.z + m13,
                 m20 * p.x + m21 * p.y + m22 * p.z + m23);
-        }
-
-        /// <summary>Transforms a direction (no translation).</summary>
-        public Vector3 MultiplyVector(Vector3 v)
-        {
-            return new Vector3(
-                m00 * v.x + m01 * v.y + m02 * v.z,
-                m10 * v.x + m11 * v.y + m12 * v.z,
-                m20 * v.x + m21 * v.y + m22 * v.z);
         }
 
         public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)

@@ -33,15 +33,6 @@ namespace UnityEngine
             }
         }
 
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                double angle = s_Random.NextDouble() * 2.0 * Math.PI, r = Math.Sqrt(value);
-                return new Vector2((float)(Math.Cos(angle) * r), (float)(Math.Sin(angle) * r));
-            }
-        }
-
         public static Vector3 onUnitSphere
         {
             get

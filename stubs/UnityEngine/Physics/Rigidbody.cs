@@ -90,11 +90,6 @@ namespace UnityEngine
             _sleeping = false;
         }
 
-        public bool IsSleeping()
-        {
-            return _sleeping;
-        }
-
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
             if (!isKinematic)

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Animator and RuntimeAnimatorController (not Unity's code). Nothing is animated: the
-// animator keeps its parameters in a table (triggers stay set until reset, as no state machine consumes them), the
-// state last played with its time over Time, and the IK goals set on it, all readable.
+// animator keeps its parameters in a table (triggers stay set until reset, as no state machine consumes them) and the
+// state last played with its time over Time, all readable; it also stores the IK goals set on it.
 using System;
 using System.Collections.Generic;
 
@@ -37,7 +37,6 @@ namespace UnityEngine
         private sealed class Runtime
         {
             public readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-            public readonly Dictionary<string, int> ints = new Dictionary<string, int>();
             public readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
             public string state = "";
             public float stateTime, last;
@@ -77,8 +76,6 @@ namespace UnityEngine
 
         public void SetFloat(string name, float value) { Sync().floats[name] = value; }
         public float GetFloat(string name) { return Get(Sync().floats, name); }
-        public void SetInteger(string name, int value) { Sync().ints[name] = value; }
-        public int GetInteger(string name) { return Get(Sync().ints, name); }
         public void SetBool(string name, bool value) { Sync().bools[name] = value; }
         public bool GetBool(string name) { return Get(Sync().bools, name); }
         public void SetTrigger(string name) { Sync().bools[name] = true; }
@@ -106,13 +103,9 @@ namespace UnityEngine
         }
 
         public void SetIKPosition(AvatarIKGoal goal, Vector3 goalPosition) { Sync().ikPosition[(int)goal] = goalPosition; }
-        public Vector3 GetIKPosition(AvatarIKGoal goal) { return Sync().ikPosition[(int)goal]; }
         public void SetIKRotation(AvatarIKGoal goal, Quaternion goalRotation) { Sync().ikRotation[(int)goal] = goalRotation; }
-        public Quaternion GetIKRotation(AvatarIKGoal goal) { return Sync().ikRotation[(int)goal]; }
         public void SetIKPositionWeight(AvatarIKGoal goal, float value) { Sync().ikPositionWeight[(int)goal] = Mathf.Clamp01(value); }
-        public float GetIKPositionWeight(AvatarIKGoal goal) { return Sync().ikPositionWeight[(int)goal]; }
         public void SetIKRotationWeight(AvatarIKGoal goal, float value) { Sync().ikRotationWeight[(int)goal] = Mathf.Clamp01(value); }
-        public float GetIKRotationWeight(AvatarIKGoal goal) { return Sync().ikRotationWeight[(int)goal]; }
         public void SetLookAtWeight(float weight) { Sync().lookAtWeight = Mathf.Clamp01(weight); }
         public void SetLookAtPosition(Vector3 lookAtPosition) { Sync().lookAtPosition = lookAtPosition; }
 

@@ -73,12 +73,6 @@ namespace UnityEngine
 
         public int[] GetTriangles(int submesh) { return (int[])_subMeshes[submesh].Clone(); }
 
-        public void SetTriangles(int[] triangles, int submesh)
-        {
-            _subMeshes[submesh] = (int[])triangles.Clone();
-            RecalculateBounds();
-        }
-
         public void RecalculateBounds()
         {
             if (_vertices.Length == 0)

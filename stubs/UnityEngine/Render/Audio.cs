@@ -3,7 +3,6 @@
 // forever while looping. The state is brought up to date lazily, whenever the source is touched; "play on awake"
 // happens the first time it is touched while active in a loaded scene with a clip. A clip keeps its sample data.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -79,7 +78,6 @@ namespace UnityEngine
         {
             public bool seen, playing, paused;
             public float last, position, delay;
-            public readonly List<float> oneShots = new List<float>();
         }
 
         private Runtime _rt;
@@ -104,13 +102,13 @@ namespace UnityEngine
             set { Sync(); _pitch = value; }
         }
 
-        /// <summary>True from Play (including a PlayDelayed wait) until the clip has played out, or while a one-shot plays.</summary>
+        /// <summary>True from Play (including a PlayDelayed wait) until the clip has played out.</summary>
         public bool isPlaying
         {
             get
             {
                 Runtime r = Sync();
-                return !r.paused && (r.playing || r.oneShots.Count > 0);
+                return !r.paused && r.playing;
             }
         }
 
@@ -143,28 +141,17 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Plays clip over whatever plays, without changing clip or time.</summary>
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
-        {
-            Runtime r = Sync();
-            if (clip != null && clip.length > 0f)
-            {
-                r.oneShots.Add(clip.length);
-            }
-        }
-
         public void Stop()
         {
             Runtime r = Sync();
             r.playing = r.paused = false;
             r.position = r.delay = 0f;
-            r.oneShots.Clear();
         }
 
         public void Pause()
         {
             Runtime r = Sync();
-            r.paused = r.playing || r.oneShots.Count > 0;
+            r.paused = r.playing;
         }
 
         public void UnPause()
@@ -202,8 +189,7 @@ namespace UnityEngine
                 {
                     r.seen = r.playing = r.paused = false;
                     r.position = r.delay = 0f;
-                    r.oneShots.Clear();
-                }
+                        }
                 return r;
             }
             if (!r.seen)
@@ -225,14 +211,6 @@ namespace UnityEngine
         private void Advance(Runtime r, float dt)
         {
             float rate = Math.Abs(_pitch);
-            for (int i = r.oneShots.Count - 1; i >= 0; i--)
-            {
-                r.oneShots[i] -= dt * rate;
-                if (r.oneShots[i] <= 0f)
-                {
-                    r.oneShots.RemoveAt(i);
-                }
-            }
             if (!r.playing)
             {
                 return;

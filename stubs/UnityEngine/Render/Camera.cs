@@ -55,8 +55,6 @@ namespace UnityEngine
             }
         }
 
-        public static int allCamerasCount { get { return allCameras.Length; } }
-
         /// <summary>Pixel width over height of the camera's rect, unless set.</summary>
         public float aspect
         {
@@ -82,9 +80,6 @@ namespace UnityEngine
                 return new Rect(r.x * w, r.y * h, r.width * w, r.height * h);
             }
         }
-
-        public int pixelWidth { get { return (int)pixelRect.width; } }
-        public int pixelHeight { get { return (int)pixelRect.height; } }
 
         public Matrix4x4 projectionMatrix
         {

@@ -143,12 +143,6 @@ namespace UnityEngine
             SetST(name, new Vector4(value.x, value.y, st.z, st.w));
         }
 
-        public Vector2 GetTextureScale(string name)
-        {
-            Vector4 st = GetST(name);
-            return new Vector2(st.x, st.y);
-        }
-
         /// <summary>Copies every property value of mat (not its shader), as Unity does.</summary>
         public void CopyPropertiesFromMaterial(Material mat)
         {

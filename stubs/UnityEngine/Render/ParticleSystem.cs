@@ -296,13 +296,10 @@ namespace UnityEngine
             public float duration { get { return _ps._duration; } set { _ps.Sync(); _ps._duration = value; } }
             public bool loop { get { return _ps._loop; } set { _ps.Sync(); _ps._loop = value; } }
             public bool playOnAwake { get { return _ps._playOnAwake; } set { _ps._playOnAwake = value; } }
-            public MinMaxCurve startLifetime { get { return _ps._startLifetime; } set { _ps.Sync(); _ps._startLifetime = value; } }
             public float startLifetimeMultiplier { get { return _ps._startLifetime.multiplier; } set { _ps.Sync(); _ps._startLifetime.multiplier = value; } }
             public MinMaxCurve startSize { get { return _ps._startSize; } set { _ps._startSize = value; } }
             public float startSizeMultiplier { get { return _ps._startSize.multiplier; } set { _ps._startSize.multiplier = value; } }
             public MinMaxGradient startColor { get { return _ps._startColor; } set { _ps._startColor = value; } }
-            public int maxParticles { get { return _ps._maxParticles; } set { _ps._maxParticles = value; } }
-            public float simulationSpeed { get { return _ps._simulationSpeed; } set { _ps.Sync(); _ps._simulationSpeed = value; } }
             public bool useUnscaledTime { get { return _ps._useUnscaledTime; } set { _ps.Sync(); _ps._useUnscaledTime = value; _ps.Rebase(); } }
         }
 

@@ -169,11 +169,6 @@ namespace UnityEngine
 
         public Vector3 GetPosition(int index) { return _positions[index]; }
 
-        public void SetPositions(Vector3[] positions)
-        {
-            Array.Copy(positions, _positions, Math.Min(positions.Length, _positions.Length));
-        }
-
         /// <summary>The box around the line's points (in world space, or under the transform), grown by the wider end.</summary>
         public override Bounds bounds
         {
