@@ -123,6 +123,7 @@ public static partial class Boot
         cal.titleTextMesh = Part<SuperTextMesh>("Title", cal.titleBar.transform);
         cal.calendarButton = Part<ButtonTriggerEvent>("Button", cal.locationHolder.transform);
         cal.calendarButton.gameObject.AddComponent<BoxCollider>();
+        Place(cal.calendarButton.gameObject);
         cal.calendarButton.onTouch.AddListener(cal.EndAnim);
         cal.undergroundHolder = Node("Underground", cal.holder.transform);
         cal.undergroundLine = Node("Line", cal.undergroundHolder.transform);
@@ -132,7 +133,7 @@ public static partial class Boot
         cal.appBottomBarHolder = Node("BottomBar", cal.appHolder.transform).transform;
     }
 
-    /// <summary>A delivery's level: its ground, the camera and its two views, three crates to swallow (all counted for
+    /// <summary>A delivery's level: its ground, the camera, its bounds and its two views, three crates to swallow (all counted for
     /// the win), and LevelSettings, whose objective set (the first two crates) moves to the second view and starts
     /// the level's music. The level starts when its location banner is dismissed.</summary>
     static void BuildLevel(int delivery)
@@ -140,7 +141,9 @@ public static partial class Boot
         Transform holder = Node("CameraHolder").transform;
         holder.gameObject.AddComponent<RegisterCamera>().cameraType = CameraType.hold;
         Camera main = Part<Camera>("Main Camera", holder);
+        main.tag = "MainCamera";
         main.gameObject.AddComponent<RegisterCamera>().cameraType = CameraType.camera;
+        Part<CameraLevelBoundaries>("CameraBounds");   // after the holder, whose Start registers it for the bounds' Start
 
         GameObject ground = Visual("Ground").gameObject;
         ground.layer = LayerMask.NameToLayer("Ground");

@@ -169,6 +169,7 @@ public static partial class Boot
     static OS1ItemUI ItemTemplate(OS1ItemUI ui, OS1ItemUI.UIType type)
     {
         ui.type = type;
+        ui.gameObject.layer = 11;
         ui.gameObject.AddComponent<BoxCollider>();
         ButtonDeluxe button = ui.gameObject.AddComponent<ButtonDeluxe>();
         button.content = ui.transform;
@@ -229,7 +230,8 @@ public static partial class Boot
         inv.uiItemTemplate = ItemTemplate(Prefab<OS1ItemUI>("ItemUI"), OS1ItemUI.UIType.TrashopediaItem).gameObject;
         inv.itemSplineLeft = CollectionSpline("SplineLeft", w, -8f, -2f);
         inv.itemSplineRight = CollectionSpline("SplineRight", w, 2f, 8f);
-        inv.hudButtonHide = StateButton("Close", w, () => RM.pauseMenu.OnPressCloseTrashopediaButton());
+        // The close tab stands beside the window, not in it: the window is still inactive when the tab eases in.
+        inv.hudButtonHide = StateButton("Close", inv.transform, () => RM.pauseMenu.OnPressCloseTrashopediaButton());
         inv.inspectionWindow = Node("Inspection", w);
         Transform insp = inv.inspectionWindow.transform;
         inv.inspectionTextName = Part<SuperTextMesh>("Name", insp);

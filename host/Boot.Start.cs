@@ -14,6 +14,12 @@ public static partial class Boot
     static partial void BuildHudOptions(Transform hud);
     static partial void BuildHudScreens(Transform hud);
     static partial void BuildHudStory(Transform hud);
+    static partial void BuildHudControls(Transform hud);
+
+    /// <summary>Where the HUD sits: far below the levels, so that the HUD camera's rays and a level camera's reach
+    /// only their own buttons.</summary>
+    public static readonly Vector3 HudPosition = new Vector3(0f, -1000f, 0f);
+    static int buttonSlots;
 
     static partial void RegisterStart()
     {
@@ -85,6 +91,8 @@ public static partial class Boot
     static void BuildHud()
     {
         Transform hud = Part<HUDManager>("_HUD").transform;
+        hud.position = HudPosition;
+        buttonSlots = 0;
         Part<HolePositionRaycast>("HolePositionRaycast", hud);
         Part<DCBindings>("Bindings", hud);
         Camera cam = Part<Camera>("HUDCamera", hud);
@@ -109,6 +117,7 @@ public static partial class Boot
         BuildHudOptions(hud);
         BuildHudScreens(hud);
         BuildHudStory(hud);
+        BuildHudControls(hud);
     }
 
     static void BuildDialog(Transform hud)
@@ -171,15 +180,27 @@ public static partial class Boot
         popup.buttonNo = MenuButton("No", w, popup.OnPressNoButton);
     }
 
-    /// <summary>A menu button: a ButtonDeluxe with its collider, content and label, pressing it calls onPress.</summary>
+    /// <summary>A menu button: a ButtonDeluxe with its collider, content and label, in its place in the HUD camera's
+    /// view (Place); pressing it calls onPress.</summary>
     public static ButtonDeluxe MenuButton(string name, Transform parent, UnityEngine.Events.UnityAction onPress)
     {
         ButtonDeluxe b = Part<ButtonDeluxe>(name, parent);
         b.gameObject.AddComponent<BoxCollider>();
+        Place(b.gameObject);
         b.content = Node("Content", b.transform).transform;
         b._stm = b.gameObject.AddComponent<SuperTextMesh>();
         b.onTouch.AddListener(onPress);
         return b;
+    }
+
+    /// <summary>Puts a button that a user presses on the buttons layer (11), at a place of its own in the HUD camera's
+    /// view: the next cell of a grid 41 in front of the camera (the camera labels' depth).</summary>
+    public static void Place(GameObject button)
+    {
+        button.layer = 11;
+        int slot = buttonSlots++;
+        button.transform.position = HudPosition + new Vector3(-7.5f + slot % 16, 4f - slot / 16 % 9, 41f);
+        button.GetComponent<BoxCollider>().size = Vector3.one * 0.8f;
     }
 
     /// <summary>Sets a private serialized field, as the scene's saved value.</summary>

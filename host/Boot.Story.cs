@@ -14,6 +14,7 @@ public static partial class Boot
         dialog.debugDialogBox.dialogText.readDelay = 0.03f;
         ButtonDeluxe next = dialog.nextButton.AddComponent<ButtonDeluxe>();
         dialog.nextButton.AddComponent<BoxCollider>();
+        Place(dialog.nextButton);
         next.content = Node("Content", next.transform).transform;
         next._stm = Part<SuperTextMesh>("Text", next.content);
         next.onTouch.AddListener(dialog.OnNextInput);

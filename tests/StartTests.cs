@@ -35,6 +35,32 @@ public class StartTests
         Assert.Single(Object.FindObjectsOfType<Setup>());
     }
 
+    /// <summary>A left click on a HUD button, as the user makes it: the mouse over the button as the HUD camera sees
+    /// it, pressed for a frame and released.</summary>
+    internal static void Click(Component button)
+    {
+        Input.SetMousePosition(RM.hudCamera.WorldToScreenPoint(button.transform.position));
+        Input.SetMouseButton(0, true);
+        World.Frames(1);
+        Input.SetMouseButton(0, false);
+        World.Frames(1);
+    }
+
+    [Fact]
+    public void AClickOnNewGameOpensTheFirstDeliveryAndAClickOnItsBannerStartsTheLevel()
+    {
+        Boot();
+        World.Until(() => UnitySceneManager.GetActiveScene().name == "titlescreen" && RM.titleScreen.buttonNewGame.GetButtonIsActive(), 1000);
+        World.Frames(30);
+        Click(RM.titleScreen.buttonNewGame);
+        World.Until(() => UnitySceneManager.GetActiveScene().name == global::Boot.DeliveryScenes[0], 300);
+        World.Until(() => RM.calendar.locationHolder.activeSelf, 300);
+        Assert.False(RM.levelSettings.GetIsPlaying());
+        World.Frames(30);
+        Click(RM.calendar.calendarButton);
+        World.Until(() => RM.levelSettings.GetIsPlaying(), 300);
+    }
+
     [Fact]
     public void SaveDataComesBackOnTheNextStartAndACorruptFileGivesDefaults()
     {
