@@ -1,8 +1,8 @@
 // Title screen, options, popups, languages and credits: the HUD's pause/options menu (OS1OptionsMenu with its
 // option buttons and state buttons) and the resolution manager it reads, the old OS menu context and its menus,
 // the credits screen a level's ending plays (RM.credits), the "scn_credits" scene (OS1Credits) and the language
-// table. The game's language sheets and credits text are not in the repo: the table lists the game's default
-// language with no terms (the options menu needs one language to start), the credits hold no text.
+// table. The game's language sheets and credits text are not in the repo: the table lists the languages the code
+// names, each with the one term the language option reads (its own name for itself), the credits hold no text.
 // Plainest working form: what the code looks up or dereferences.
 using UnityEngine;
 using UnityEngine.Events;
@@ -17,7 +17,8 @@ public static partial class Boot
         EngineHost.RegisterResource("I2Languages", () =>
         {
             I2.Loc.LanguageSourceAsset table = ScriptableObject.CreateInstance<I2.Loc.LanguageSourceAsset>();
-            table.languages.Add(DefaultLanguage);
+            table.languages.AddRange(new[] { DefaultLanguage, "Japanese", "Korean" });
+            table.AddTerm("Menus/MY_LANGUAGE", "English", "日本語", "한국어");
             return table;
         });
         EngineHost.RegisterScene("scn_credits", () =>
@@ -80,10 +81,18 @@ public static partial class Boot
         ButtonDeluxe[] music = OptionButtons("Music", options, 5, i => m.OnPressButtonMusic(i));
         ButtonDeluxe[] quality = OptionButtons("Quality", options, 4, i => m.OnPressButtonQuality(i));
         ButtonDeluxe[] rumble = OptionButtons("Rumble", options, 2, i => m.OnPressButtonRumble(i == 0));
+        ButtonDeluxe[] sensitivity = OptionButtons("Sensitivity", options, 5, i => m.OnPressButtonSensitivity(i));   // 0..4: HolePositionRaycast's range
         ButtonDeluxe sfxMute = OptionButtons("SFXMute", options, 1, i => m.OnPressButtonSFXMute())[0];
         ButtonDeluxe musicMute = OptionButtons("MusicMute", options, 1, i => m.OnPressButtonMusicMute())[0];
         ButtonDeluxe windowed = OptionButtons("Windowed", options, 1, i => m.OnPressButtonWindowed())[0];
         ButtonDeluxe fullscreen = OptionButtons("Fullscreen", options, 1, i => m.OnPressButtonFullscreen())[0];
+        MenuButton("ResolutionPrevious", options, () => m.OnPressDecrementResolution());
+        MenuButton("ResolutionNext", options, () => m.OnPressIncrementResolution());
+        MenuButton("ResolutionSet", options, () => m.OnPressResolutionSet());
+        MenuButton("LanguagePrevious", options, () => m.OnPressDecrementLanguage());
+        MenuButton("LanguageNext", options, () => m.OnPressIncrementLanguage());
+        MenuButton("LanguageSet", options, () => m.OnPressLanguageSet());
+        MenuButton("DeleteSave", options, () => m.OnPressDeleteSaveButton());
 
         m = Part<OS1OptionsMenu>("Menu", root);
         m.holder = holder.gameObject;
@@ -100,7 +109,7 @@ public static partial class Boot
         m.MusicButtons = music;
         m.QualityButtons = quality;
         m.RumbleButtons = rumble;
-        m.GamepadSensitivityButtons = new ButtonDeluxe[0];
+        m.GamepadSensitivityButtons = sensitivity;
         m.SFXMuteButton = sfxMute;
         m.MusicMuteButton = musicMute;
         m.windowedButton = windowed;

@@ -1,4 +1,5 @@
 using System.IO;
+using InControl;
 using UnityEngine;
 using Xunit;
 using UnitySceneManager = UnityEngine.SceneManagement.SceneManager;
@@ -15,6 +16,22 @@ public class OptionsTests
         World.Until(() => Active == "titlescreen", 1000);
         World.Frames(5);
         return RM.titleScreen;
+    }
+
+    /// <summary>Boots to the title screen and clicks its Options button: the menu slides to its options.</summary>
+    static OS1TitleScreen OpenOptions()
+    {
+        OS1TitleScreen title = BootToTitle();
+        World.Frames(30);
+        StartTests.Click(title.buttonOptions);
+        World.Frames(30);
+        return title;
+    }
+
+    /// <summary>An options button by name.</summary>
+    static ButtonDeluxe Option(string name)
+    {
+        return RM.pauseMenu.optionsHolder.transform.Find(name).GetComponent<ButtonDeluxe>();
     }
 
     static void WaitLoad(string scene)
@@ -135,7 +152,16 @@ public class OptionsTests
         Assert.Equal(0, QualitySettings.antiAliasing);
         Assert.False(Globals.enableShadows);
         menu.RumbleButtons[1].Do();
-        menu.OnPressIncrementResolution();
+        World.Frames(30);
+        StartTests.Click(Option("ResolutionNext"));
+        StartTests.Click(Option("ResolutionNext"));
+        StartTests.Click(Option("ResolutionPrevious"));
+        Assert.Equal("2560x1440", menu.resoOptionText.text);
+        StartTests.Click(Option("ResolutionSet"));
+        World.Frames(5);
+        Assert.Equal(2560, Screen.width);
+        Assert.Equal(1440, Screen.height);
+        Assert.True(Screen.fullScreen);
         menu.windowedButton.Do();
         World.Frames(5);
         Assert.Equal(2560, Screen.width);
@@ -162,12 +188,12 @@ public class OptionsTests
         World.Reset();
         DataManager.Initialize();
         DataManager.SetCurrentDelivery(2);
-        OS1TitleScreen title = BootToTitle();
+        OS1TitleScreen title = OpenOptions();
         Assert.True(title.buttonContinue.gameObject.activeSelf);
 
-        RM.pauseMenu.PauseGame();
-        RM.pauseMenu.OnPressDeleteSaveButton();
-        RM.os1popup.buttonYes.Do();
+        StartTests.Click(Option("DeleteSave"));
+        Assert.Equal(2, DataManager.GetCurrentDelivery());  // asks first
+        StartTests.Click(RM.os1popup.buttonYes);
         Assert.Equal(0, DataManager.GetCurrentDelivery());
         Assert.False(RM.pauseMenu.GetIsPaused());
         Assert.True(RM.sceneManager.GetIsLoadingScene());   // the game resets to the title screen
@@ -183,30 +209,56 @@ public class OptionsTests
     public void ChoosingALanguageSwitchesTheTextsAndAMissingTermShowsItsId()
     {
         World.Reset();
-        I2.Loc.LanguageSourceAsset table = ScriptableObject.CreateInstance<I2.Loc.LanguageSourceAsset>();
-        table.languages.Add("English");
-        table.languages.Add("French");
-        table.AddTerm("Menus/MY_LANGUAGE", "English", "Français");
-        table.AddTerm("Menus/YES", "Yes", "Oui");
-        EngineHost.RegisterResource("I2Languages", () => table);
-        BootToTitle();
-        OS1OptionsMenu menu = RM.pauseMenu;
-        SuperTextMesh language = menu.languageOptionText;
+        Resources.Load<I2.Loc.LanguageSourceAsset>("I2Languages").AddTerm("Menus/YES", "Yes", "はい");
+        OpenOptions();
+        SuperTextMesh language = RM.pauseMenu.languageOptionText;
         Assert.Equal("English", language.text);
+        StartTests.Click(Option("LanguagePrevious"));
+        Assert.Equal("한국어", language.text);     // each language named in itself; the list wraps round
+        StartTests.Click(Option("LanguageNext"));
+        StartTests.Click(Option("LanguageNext"));
+        Assert.Equal("日本語", language.text);
 
-        menu.PauseGame();
-        menu.optionsButton._button.Do();
-        menu.OnPressIncrementLanguage();
-        Assert.Equal("Français", language.text);   // each language named in itself
-        menu.OnPressLanguageSet();
+        StartTests.Click(Option("LanguageSet"));
         SuperTextMesh yes = RM.os1popup.buttonYes._stm;
         Assert.Equal("Yes", yes.text);
         Assert.Equal("Menus/LANGUAGE_POPUP_TITLE", RM.os1popup.textHeader.text);
-        RM.os1popup.buttonYes.Do();
+        Assert.Equal(Boot.DefaultLanguage, I2.Loc.LocalizationManager.CurrentLanguage);
+        StartTests.Click(RM.os1popup.buttonYes);
+        Assert.Equal("Japanese", I2.Loc.LocalizationManager.CurrentLanguage);
+        Assert.Equal("はい", yes.text);
+        Assert.Equal("日本語", language.text);
+    }
+
+    /// <summary>How far the gamepad cursor goes for the stick held right 50 frames, until it comes to rest.</summary>
+    static float Stick(InputDevice pad)
+    {
+        pad.SetControl(InputControlType.LeftStickRight, 1f);
         World.Frames(1);
-        Assert.Equal("French", I2.Loc.LocalizationManager.CurrentLanguage);
-        Assert.Equal("Oui", yes.text);
-        Assert.Equal("Français", language.text);
+        float x = RM.raycast.GetCursorPosition().x;
+        World.Frames(50);
+        pad.SetControl(InputControlType.LeftStickRight, 0f);
+        World.Frames(100);
+        return RM.raycast.GetCursorPosition().x - x;
+    }
+
+    [Fact]
+    public void TheSensitivityRowSavesTheSettingAndSpeedsTheGamepadCursor()
+    {
+        World.Reset();
+        OpenOptions();
+        OS1OptionsMenu menu = RM.pauseMenu;
+        Assert.Equal(menu.buttonActivatedColor, menu.GamepadSensitivityButtons[2]._stm.color);   // the default, 2
+        InputDevice pad = new InputDevice("Pad");
+        InputManager.AttachDevice(pad);
+        float before = Stick(pad);
+        Assert.True(before > 0f);
+
+        StartTests.Click(menu.GamepadSensitivityButtons[4]);
+        Assert.Equal(menu.buttonActivatedColor, menu.GamepadSensitivityButtons[4]._stm.color);
+        Assert.Equal(1.5f, Stick(pad) / before, 2);    // sensitivity 4 moves it 1.5 times as far as 2
+        DataManager.Initialize();                      // read back from the preferences file
+        Assert.Equal(4, DataManager.GetGamepadSensitivity());
     }
 
     [Fact]
