@@ -3,6 +3,7 @@ using System.Reflection;
 using MonsterLove.StateMachine;
 using UnityEngine;
 using Xunit;
+using UnitySceneManager = UnityEngine.SceneManagement.SceneManager;
 
 /// <summary>Issue 11: the boss fight (J25), drones, the drone controls, hacking and the polaroid camera (J26).</summary>
 public class BossTests
@@ -64,44 +65,35 @@ public class BossTests
         return t;
     }
 
-    /// <summary>The level's shared parts: save data, cameras, rumble, status bars, overlays, dialog, cement and the hole.
-    /// On the start (onHud) the HUD holds the save data, rumble, bars, overlays and dialog, and Game makes the hole.</summary>
+    /// <summary>The level's shared parts: a delivery's level as the start plays it (the HUD's save data, rumble, bars,
+    /// overlays, dialog, hacking window and drone controls; the level's camera, bounds and ground; the hole Game makes)
+    /// and the boss level's four views. On the start (onHud), the test's own boss scene: its camera, views, bounds and
+    /// ground, and Game as LevelSettings makes it.</summary>
     static void Level(bool onHud = false)
     {
-        if (!onHud) DataManager.InitializeSaveData();
-        RM.mainCameraHolder = new GameObject("Main Camera Holder").transform;
-        RM.mainCamera = Add<Camera>(Obj("Main Camera", RM.mainCameraHolder));
-        RM.mainCamera.gameObject.SetActive(true);
-        if (!onHud) RM.raycast = Make<HolePositionRaycast>("Raycast", r => r.enabled = false);
-        var cams = Make<CameraManager>("Camera Manager");
+        if (!onHud)
+        {
+            UnitySceneManager.LoadScene(Boot.DeliveryScenes[0]);
+            World.Until(() => RM.calendar != null && RM.calendar.locationHolder.activeSelf, 200);
+            RM.calendar.calendarButton.Do();
+            World.Until(() => RM.levelSettings.GetIsPlaying() && !RM.cameraManager.GetMoving(), 300);
+        }
+        else
+        {
+            RM.mainCameraHolder = new GameObject("Main Camera Holder").transform;
+            RM.mainCamera = Add<Camera>(Obj("Main Camera", RM.mainCameraHolder));
+            RM.mainCamera.gameObject.SetActive(true);
+            Make<CameraManager>("Camera Manager");
+            Make<CameraLevelBoundaries>("Camera Bounds");
+            var ground = Add<BoxCollider>(new GameObject("Ground"), b => b.size = new Vector3(100, 1, 100));
+            Rend(null, ground.gameObject);
+            ground.gameObject.layer = 8;
+            ground.transform.position = Vector3.down * 0.5f;
+            Utils.CreateObjectFromResources("_GameManager", "_GameManager", null);   // as LevelSettings makes it
+        }
         var btcs = new ButtonToCam[4];
         for (int i = 0; i < btcs.Length; i++) btcs[i] = Make<ButtonToCam>("Cam " + i, b => b.easeSpeed = 0.1f);
-        cams.SetGameCameras(btcs);
-        Make<CameraLevelBoundaries>("Camera Bounds");
-        var ground = Add<BoxCollider>(new GameObject("Ground"), b => b.size = new Vector3(100, 1, 100));
-        Rend(null, ground.gameObject);
-        ground.gameObject.layer = 8;
-        ground.transform.position = Vector3.down * 0.5f;
-        if (onHud)
-        {
-            Utils.CreateObjectFromResources("_GameManager", "_GameManager", null);   // as LevelSettings makes it
-            return;
-        }
-        Make<OS1RumbleManager>("Rumble");
-        Make<MusicManager>("Music");
-        Make<OS1OverlayManager>("Overlays", o => o.overlays.Add(new GameOverlay { type = OS1OverlayManager.OverlayType.ActionLines, r = Rend("Action Lines") }));
-        var box = Make<OS1DialogBox>("Dialog Box");
-        Make<OS1DialogSystem>("Dialog", d => d.debugDialogBox = box);
-        Make<OS1StatusBarsManager>("Status Bars", m => m.bars = new[]
-        {
-            new OS1StatusBarsManager.Bar { barType = OS1StatusBarsManager.Type.BossHP, statusBar = Make<OS1StatusBars>("Boss HP") },
-            new OS1StatusBarsManager.Bar { barType = OS1StatusBarsManager.Type.PlayerHP, statusBar = Make<OS1StatusBars>("Player HP") },
-        });
-        // The hole and its cement, as Game makes them from the start's prefabs.
-        GameObject hole = Utils.CreateObjectFromResources("PlayerHole", "PlayerHole");
-        Utils.CreateObjectFromResources("SubstanceManager", "SubstanceManager", hole.transform);
-        RM.SetHole(hole.transform, hole.GetComponentInChildren<HoleMovement>(), hole.GetComponentInChildren<HoleContents>(),
-            hole.GetComponentInChildren<HoleScale>(), hole.GetComponentInChildren<HoleShake>(), hole.GetComponentInChildren<HoleTriggerTop>());
+        UnityEngine.Object.FindObjectOfType<CameraManager>().SetGameCameras(btcs);
     }
 
     /// <summary>The state a component's private MonsterLove state machine is in.</summary>
@@ -487,25 +479,11 @@ public class BossTests
     }
 
     [Fact]
-    public void J26_DroneControls_DriveTheDirectDroneFromTheKeys()
+    public void J26_DroneControls_DriveTheDirectDroneFromTheKeysAndTheHudButtons()
     {
         World.Reset();
         Level();
-        Make<DCBindings>("Bindings");
-        RM.pauseMenu = Make<OS1OptionsMenu>("Pause Menu", m => m.enabled = false);
-        Make<OS1Popup>("Popup", p => p.bg = Rend("Popup BG").transform);
-        string[] ids = { "forward", "turnright" };
-        var keys = new OS1QuadcopterController.QuadcopterUIButtonControlSet
-        {
-            _schemes = new[] { HolePositionRaycast.ControlScheme.Mouse },
-            holder = new GameObject("Key Buttons").transform,
-            uiButtons = Array.ConvertAll(ids, id => new OS1QuadcopterController.QuadcopterUIButton
-            {
-                _button = Make<ButtonDeluxe>(id), _buttonID = id, _controlSTM = Make<SuperTextMesh>(id + " Key"),
-            }),
-        };
-        OS1QuadcopterController controls = Make<OS1QuadcopterController>("Drone Controls", c => c._uiButtonControlSets = new[] { keys });
-        foreach (var b in keys.uiButtons) b._button.onHold.AddListener(() => controls.OnHoldUIButton(b._buttonID));
+        OS1QuadcopterController controls = RM.os1QuadcopterController;
         Transform target = Add<Rigidbody>(new GameObject("Drone Target")).transform;
         QuadcopterBehavior q = Drone("Drone", new Vector3(0, 4, 0), target, d => d.GetComponent<QuadcopterBehavior>().moveType = QuadcopterBehavior.MovementType.Direct);
         World.Frames(5);
@@ -518,7 +496,17 @@ public class BossTests
         Input.SetKey(KeyCode.RightArrow, false);
         Assert.True(target.position.z > 0.3f);
         Assert.True(target.eulerAngles.y > 5f);
-        Assert.Contains("pc_altup", keys.uiButtons[0]._controlSTM.text);
+        var keys = controls._uiButtonControlSets[0].uiButtons;
+        Assert.Contains("pc_altup", Array.Find(keys, b => b._buttonID == "forward")._controlSTM.text);
+
+        // The up button held with the mouse, through the HUD camera, lifts the drone.
+        float y = target.position.y;
+        Input.SetMousePosition(RM.hudCamera.WorldToScreenPoint(Array.Find(keys, b => b._buttonID == "up")._button.transform.position));
+        Input.SetMouseButton(0, true);
+        World.Frames(10);
+        Input.SetMouseButton(0, false);
+        World.Frames(1);
+        Assert.True(target.position.y > y + 0.3f);
     }
 
     [Fact]
@@ -526,7 +514,7 @@ public class BossTests
     {
         World.Reset();
         Level();
-        OS1HackingWindow window = Make<OS1HackingWindow>("Hacking Window");
+        OS1HackingWindow window = RM.os1HackingWindow;
         int hacked = 0, starts = 0, ends = 0, done = 0;
         ButtonHack button = Make<ButtonHack>("Hack Button");
         button.onHackEvent.AddListener(() => hacked++);

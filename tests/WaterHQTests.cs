@@ -59,7 +59,7 @@ public class WaterHQTests
     static IndicatorLight Indicator(string name) { return Rend(Go(name)).gameObject.AddComponent<IndicatorLight>(); }
 
     /// <summary>A delivery's level as the start plays it (banner dismissed, hole open, first view reached), plus what
-    /// these set pieces' levels hold besides: camera bounds (cutscenes), the overlays and the splash puddles find.</summary>
+    /// these set pieces' levels hold besides: the overlays and the splash puddles find.</summary>
     static void Level()
     {
         World.Reset();
@@ -67,7 +67,6 @@ public class WaterHQTests
         World.Until(() => RM.calendar != null && RM.calendar.locationHolder.activeSelf, 200);
         RM.calendar.calendarButton.Do();
         World.Until(() => RM.levelSettings.GetIsPlaying() && !RM.cameraManager.GetMoving(), 300);
-        Add<CameraLevelBoundaries>("Camera Bounds");
         Add<ParticleSystem>("Water Splash Particles");
         Add<OS1OverlayManager>("Overlays", o => o.overlays = new List<GameOverlay>
         {
@@ -206,9 +205,6 @@ public class WaterHQTests
         SmellTrigger sock = Add<SmellTrigger>("Sock", t => { t.cam = Add<Camera>("Sock Camera"); t.particles = Rend(Go("Stink")).gameObject.AddComponent<ParticleSystem>(); }, Go("Sock", null, 0, 10));
         sock.gameObject.AddComponent<BoxCollider>();
         sock.gameObject.layer = 20;
-        GameObject swap = Go("Swap Button");
-        swap.AddComponent<ButtonCameraSwap>();
-        Add<HUDCameraSwapButton>("HUD Swap", h => { h.button = swap; h.buttonBg = Go("Swap Bg"); });
         Add<SmellManager>("Smell", m => { m.particles = Add<ParticleSystem>("Smell Particles"); m.windZone = Go("Wind"); m.raycastMask = 1 << 20; });
         float size = RM.holeScale.GetScale();
         bool shipping = Globals.shipping, debug = Globals.debugMode;
@@ -221,8 +217,8 @@ public class WaterHQTests
             World.Frames(5);
             Assert.Equal(0.5f, RM.holeScale.GetScale());
             World.Until(() => !sock.gameObject.activeSelf, 60);
-            Assert.Same(sock.cam, swap.GetComponent<ButtonCameraSwap>().goalCam);
-            Assert.True(RM.hudCameraSwap.swapped);
+            Assert.Same(sock.cam, RM.hudCameraSwap.button.GetComponent<ButtonCameraSwap>().goalCam);
+            Assert.True(RM.hudCameraSwap.swapped && RM.hudCameraSwap.buttonBg.activeSelf);
             Input.SetKey(KeyCode.B, false);
             World.Frames(2);
             Assert.Equal(size, RM.holeScale.GetScale());
@@ -232,6 +228,9 @@ public class WaterHQTests
             Globals.shipping = shipping;
             Globals.debugMode = debug;
         }
+        // A click on the HUD's swap button swaps back.
+        StartTests.Click(RM.hudCameraSwap.button.transform);
+        Assert.False(RM.hudCameraSwap.swapped);
     }
 
     [Fact]
