@@ -6,7 +6,7 @@ using UnityEngine;
 
 public static partial class Boot
 {
-    /// <summary>Where a level's crates stand (x, z) on its ground; the hole opens at the centre.</summary>
+    /// <summary>Where a level's crates stand (x, z) on its ground; the hole opens near the centre.</summary>
     static readonly Vector2[] LevelProps = { new Vector2(3f, 2f), new Vector2(-3f, 3f), new Vector2(1f, -3f) };
 
     static partial void RegisterRound()
@@ -112,7 +112,8 @@ public static partial class Boot
         return gear.gameObject;
     }
 
-    /// <summary>The location banner: its holders and bars, the title text, and the button that dismisses it.</summary>
+    /// <summary>The location banner and the underground display: their holders, bars and texts, and the buttons that
+    /// dismiss them.</summary>
     static void BuildCalendar(Transform hud)
     {
         Calendar cal = Part<Calendar>("Calendar", hud);
@@ -127,6 +128,12 @@ public static partial class Boot
         cal.calendarButton.onTouch.AddListener(cal.EndAnim);
         cal.undergroundHolder = Node("Underground", cal.holder.transform);
         cal.undergroundLine = Node("Line", cal.undergroundHolder.transform);
+        cal.undergroundTextMesh = Part<SuperTextMesh>("Text", cal.undergroundHolder.transform);
+        cal.nnnTextMesh = Part<SuperTextMesh>("NNN", cal.undergroundHolder.transform);
+        cal.calendarUndergroundButton = Part<ButtonTriggerEvent>("Button", cal.undergroundHolder.transform);
+        cal.calendarUndergroundButton.gameObject.AddComponent<BoxCollider>();
+        Place(cal.calendarUndergroundButton.gameObject);
+        cal.calendarUndergroundButton.onTouch.AddListener(cal.EndAnim);
         cal.appHolder = Node("App", cal.holder.transform);
         cal.appTopBarHolder = Node("TopBar", cal.appHolder.transform).transform;
         cal.appTimeBarHolder = Node("TimeBar", cal.appHolder.transform).transform;
@@ -138,12 +145,7 @@ public static partial class Boot
     /// the level's music. The level starts when its location banner is dismissed.</summary>
     static void BuildLevel(int delivery)
     {
-        Transform holder = Node("CameraHolder").transform;
-        holder.gameObject.AddComponent<RegisterCamera>().cameraType = CameraType.hold;
-        Camera main = Part<Camera>("Main Camera", holder);
-        main.tag = "MainCamera";
-        main.gameObject.AddComponent<RegisterCamera>().cameraType = CameraType.camera;
-        Part<CameraLevelBoundaries>("CameraBounds");   // after the holder, whose Start registers it for the bounds' Start
+        CameraRig();
 
         GameObject ground = Visual("Ground").gameObject;
         ground.layer = LayerMask.NameToLayer("Ground");
@@ -166,7 +168,7 @@ public static partial class Boot
         LevelSettings level = Part<LevelSettings>("LevelSettings");
         level.deliveryData = ((GameObject)Resources.Load("DeliveryEditor")).GetComponent<OS1DeliveryEditor>().deliveryList[delivery];
         level.delayIntro = true;
-        level.holeOpenPosition = Vector2.zero;
+        level.holeOpenPosition = new Vector2(0f, 0.25f);   // off the origin, which FallState takes for "no hole"
         level.music = MusicTrack.dustclears;
         level.cameras = new[] { View("View 1", new Vector3(0f, 14f, -12f)), View("View 2", new Vector3(8f, 14f, -12f)) };
         FallStateSetManager sets = level.gameObject.AddComponent<FallStateSetManager>();
@@ -178,6 +180,16 @@ public static partial class Boot
             musicActionOnComplete = MusicAction.StartMusic,
             eventOnComplete = new UnityEngine.Events.UnityEvent(),
         });
+    }
+
+    /// <summary>A level's camera rig: the holder (registered by RegisterCamera) with the scene's main camera, and the
+    /// camera's bounds.</summary>
+    static void CameraRig()
+    {
+        Transform holder = Node("CameraHolder").transform;
+        holder.gameObject.AddComponent<RegisterCamera>().cameraType = CameraType.hold;
+        MainCamera().transform.SetParent(holder, false);
+        Part<CameraLevelBoundaries>("CameraBounds");   // after the holder, whose Start registers it for the bounds' Start
     }
 
     /// <summary>A camera view: a disabled camera at pos looking at the ground's centre.</summary>

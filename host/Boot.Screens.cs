@@ -28,13 +28,22 @@ public static partial class Boot
             fall.characterHolder = Node("CharacterHolder", fall.transform).transform;
             Node("DeskCharacter", fall.characterHolder);
         });
-        // The underground scene before each delivery: its camera, and its location display's event, which plays
-        // the delivery's message or goes on to the delivery's scene.
+        // The underground scene before each delivery, a level: its camera rig and view, the character manager its
+        // dialog reaches, and LevelSettings, whose underground display, once dismissed, plays the delivery's
+        // message or goes on to the delivery's scene (the level itself never starts: no delivery of its own).
         EngineHost.RegisterScene("999ft", () =>
         {
-            MainCamera();
+            CameraRig();
             OS1UndergroundManager underground = Part<OS1UndergroundManager>("UndergroundManager");
-            Part<SceneEvent>("LocationDisplay").onStart = underground.PlayCurrentDeliveryMessage;
+            Part<OS1CharacterManager>("CharacterManager");
+            LevelSettings level = Part<LevelSettings>("LevelSettings");
+            level.delayIntro = true;
+            level.locationType = Calendar.DisplayType.Underground;
+            level.startLevelOnDisplayComplete = false;
+            level.invokeEventOnDisplayComplete = true;
+            level.onLocationDisplayComplete = new UnityEngine.Events.UnityEvent();
+            level.onLocationDisplayComplete.AddListener(underground.PlayCurrentDeliveryMessage);
+            level.cameras = new[] { View("View", new Vector3(0f, 14f, -12f)) };
         });
     }
 

@@ -67,18 +67,16 @@ public class CameraTests
     [Fact]
     public void LabelsAndTheBackButtonEaseTheCameraBetweenViewsAndShakeSettles()
     {
-        CameraManager cm = Rig();
+        RoundTests.Level();                              // a level: its camera rig, ground and camera bounds
+        CameraManager cm = RM.cameraManager;
+        holder = RM.mainCameraHolder;
+        mainCam = RM.mainCamera;
         ButtonToCam front = View(new Vector3(0, 5, -10));
         ButtonToCam side = View(new Vector3(10, 5, 0), MoveType.ease, 55f);
         side.bringUpBackButton = true;
         side.backButtonCam = front;
         Label(CameraLabelUI.LabelType.Circle, front.cam, side);
         Label(CameraLabelUI.LabelType.Back, null, null);
-        Boot.Part<CameraLevelBoundaries>("CameraBounds");
-        GameObject ground = Boot.Node("Ground");
-        ground.layer = 8;
-        ground.AddComponent<BoxCollider>().size = new Vector3(40, 1, 40);
-        ground.transform.position = new Vector3(0, -0.5f, 0);
         World.Frames(1);
 
         front.Do();
@@ -269,6 +267,20 @@ public class CameraTests
         Mouse(box.transform.position, true);
         Assert.Equal(0.5f, launcher.button.transform.localScale.y);   // empty: the plunger stays down
         Assert.Single(Object.FindObjectsOfType<SphereCollider>());
+    }
+
+    [Fact]
+    public void AMouseClickOnAHonkerInALevelSquashesIt()
+    {
+        RoundTests.Level();
+        Honker honker = Boot.Part<BoxCollider>("Honker").gameObject.AddComponent<Honker>();
+        honker.transform.position = new Vector3(-2f, 0.5f, -1f);
+        World.Frames(1);
+        Input.SetMousePosition(Camera.main.WorldToScreenPoint(honker.transform.position));
+        Input.SetMouseButton(0, true);
+        World.Frames(1);
+        Assert.True(honker.transform.localScale.y < 0.9f, "honked");
+        Assert.True(AudioController.IsPlaying("Pop"));
     }
 
     [Fact]

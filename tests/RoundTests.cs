@@ -9,7 +9,7 @@ public class RoundTests
 {
     /// <summary>A delivery's level, opened directly as Unity plays the open scene, its location banner pressed,
     /// played until the hole is open and the camera has reached its first view.</summary>
-    static void Level(int delivery = 0)
+    internal static void Level(int delivery = 0)
     {
         World.Reset();
         UnitySceneManager.LoadScene(Boot.DeliveryScenes[delivery]);
@@ -71,6 +71,20 @@ public class RoundTests
         for (int n = 1; n <= 3; n++) Swallow(Crate(n));
         World.Until(() => UnitySceneManager.GetActiveScene().name == "results", 300);
         Assert.Equal(1, DataManager.GetCurrentDelivery());
+    }
+
+    [Fact]
+    public void AnObjectFallingIntoTheHoleWhereItOpenedIsKeptInsideIt()
+    {
+        Level();
+        Vector2 open = RM.levelSettings.holeOpenPosition;
+        Assert.True(Vector3.Distance(new Vector3(open.x, 0f, open.y), RM.holePos) < 0.01f);
+        FallState crate = Crate(1);
+        crate.transform.position = RM.holePos + new Vector3(1f, -2f, 0f);   // below the ground, off the hole's centre
+        crate.GetRigidbody().velocity = Vector3.down;
+        World.Frames(2);                                                    // let go (no longer frozen), then held
+        Vector3 off = crate.transform.position - RM.holePos;
+        Assert.True(new Vector2(off.x, off.z).magnitude < 0.8f * RM.hole.localScale.x, "held inside the hole");
     }
 
     [Fact]

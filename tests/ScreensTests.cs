@@ -110,7 +110,9 @@ public class ScreensTests
         r.doneButton.Do();
         World.Until(() => Scene() == "999ft", 600);
         Assert.Equal(2, DataManager.GetCurrentDelivery());
-        World.Until(() => Scene() == Boot.DeliveryScenes[2], 300);   // the underground goes on to that delivery
+        World.Until(() => RM.calendar.undergroundHolder.activeSelf, 300);
+        StartTests.Click(RM.calendar.calendarUndergroundButton);    // its display dismissed, the underground goes on
+        World.Until(() => Scene() == Boot.DeliveryScenes[2], 300);   // to that delivery
     }
 
     [Fact]

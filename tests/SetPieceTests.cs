@@ -54,50 +54,14 @@ public class SetPieceTests
         return r;
     }
 
-    /// <summary>What every level holds: the camera rig with its views, the managers the set pieces reach
-    /// through RM, the level's settings (not yet playing) and the player's hole at the origin.</summary>
-    static ButtonToCam[] Level()
-    {
-        DataManager.InitializeSaveData();
-        GameObject holder = Go("Main Camera Holder");
-        RM.mainCameraHolder = holder.transform;
-        RM.mainCamera = With<Camera>("Main Camera", holder.transform);
-        ButtonToCam[] views = new ButtonToCam[3];
-        for (int i = 0; i < views.Length; i++)
-        {
-            views[i] = With<ButtonToCam>("View " + i, null, new Vector3(0, 5, -10 - i));
-            views[i].cam = views[i].gameObject.AddComponent<Camera>();
-        }
-        GameObject managers = Go("_GameManager");
-        managers.AddComponent<MusicManager>();
-        managers.AddComponent<OS1RumbleManager>();
-        managers.AddComponent<CameraManager>().SetGameCameras(views);
-        GameObject off = Go("Level");
-        off.SetActive(false);
-        RM.levelSettings = off.AddComponent<LevelSettings>();
-        RM.raycast = off.AddComponent<HolePositionRaycast>();
-        GameObject hole = Go("PlayerHole");
-        HoleScale scale = hole.AddComponent<HoleScale>();
-        scale.holeMesh = Go("Hole Mesh", hole.transform).transform;
-        HoleContents contents = With<HoleContents>("Contents", hole.transform);
-        HoleTriggerTop top = With<HoleTriggerTop>("TriggerTop", hole.transform);
-        top.gameObject.AddComponent<SphereCollider>().isTrigger = true;
-        RM.SetHole(hole.transform, null, contents, scale, null, top);
-        scale.startScale = RM.levelSettings.holeStartScale;
-        RM.holePos = Vector3.zero;
-        World.Frames(1);
-        return views;
-    }
-
-    static void MoveHole(Vector3 p) { RM.hole.position = p; RM.holePos = p; }
+    static void MoveHole(Vector3 p) { RM.holeMovement.TeleportTo(p); RM.holePos = p; }
 
     // ---- J32: the chicken goes into the barn and the eggs come out ----
 
     [Fact]
     public void ChickenBarn_TakesTheChickenAndLaunchesPooledEggs()
     {
-        World.Reset();
-        Level();
+        RoundTests.Level();
         GameObject egg = Prop("Egg", new Vector3(0, -5, 0)).gameObject;
         egg.AddComponent<Crate>();
         egg.AddComponent<PoolableGameObject>();
@@ -220,13 +184,12 @@ public class SetPieceTests
     [Fact]
     public void DarkHouse_BlindsUnlockWithTheHoleAndTheirDrawstringLetsLightIn()
     {
-        World.Reset();
-        Level();
+        RoundTests.Level();
         DarkHouse h = House(false);
         h.light.OnCollectBattery();
         World.Frames(2);
         // The cone lights the hole's spot; the fridge switched on at once (nothing to knock down) and let the cat out.
-        Assert.Equal(new Vector3(0, 1, 0), h.light.cone.position);
+        Assert.Equal(RM.holePos + Vector3.up, h.light.cone.position);
         Assert.True(h.light.cone.GetComponent<Renderer>().enabled);
 
         // The cat settles under the table; the lit hole staying by it scares it: its junk flies, the light
@@ -265,8 +228,7 @@ public class SetPieceTests
     [Fact]
     public void Flashlight_OnATimerItsBatteryRunsOutAndANewOneRespawns()
     {
-        World.Reset();
-        Level();
+        RoundTests.Level();
         DarkHouse h = House(true);
         h.light.OnCollectBattery();
         World.Frames(45);
@@ -287,8 +249,7 @@ public class SetPieceTests
     [Fact]
     public void Balloon_HeatedByTheFieryHoleBreaksItsPanelsAndFliesOffAlongItsSpline()
     {
-        World.Reset();
-        Level();
+        RoundTests.Level();
         Spline path = With<Spline>("Fly Path");
         path.AddSplineNode().transform.position = new Vector3(0, 4, 0);
         path.AddSplineNode().transform.position = new Vector3(0, 14, 0);
@@ -337,8 +298,7 @@ public class SetPieceTests
     [Fact]
     public void Drawstring_PulledWhileTheBlindsAreLockedDoesNothing()
     {
-        World.Reset();
-        Level();
+        RoundTests.Level();
         DarkHouse h = House(false);
         RM.holeScale.startTiny = false;
         RM.holeScale.ChangeScale(HoleScale.ScaleAction.open);
@@ -356,8 +316,7 @@ public class SetPieceTests
     [Fact]
     public void Golf_KickedBallWinsOnlyWhileTheHoleIsUnderTheCup()
     {
-        World.Reset();
-        Level();
+        RoundTests.Level();
         FallState ball = Prop("Golf Ball", new Vector3(0, 0.2f, -3));
         ball.tag = "golfball";
         ButtonGolfBallLaunch tee = With<ButtonGolfBallLaunch>("Tee");

@@ -174,6 +174,32 @@ public class StoryTests
     }
 
     [Fact]
+    public void ADeliverysMessagePlaysUndergroundOnceItsDisplayIsDismissedAndGoesOnToTheDelivery()
+    {
+        World.Reset();
+        DataManager.Initialize();
+        DataManager.SetCurrentDelivery(1);
+        OS1Delivery delivery = DataManager.GetCurrentDeliveryData();
+        OS1DialogItem line = Item(OS1DialogItem.Type.Dialog, Actor("Mira", Color.red), "Down here!");
+        line.waitForInput = true;
+        OS1DialogItem go = Item(OS1DialogItem.Type.SceneChange);
+        go.delivery = delivery;
+        delivery.messageBeforePlay = Block(line, go);               // the delivery's message asset
+        UnitySceneManager.LoadScene(Boot.IntroScene);
+        World.Until(() => UnitySceneManager.GetActiveScene().name == "titlescreen" && RM.titleScreen.buttonContinue.GetButtonIsActive(), 1000);
+        World.Frames(30);
+        StartTests.Click(RM.titleScreen.buttonContinue);
+        World.Until(() => RM.calendar.undergroundHolder.activeSelf, 600);
+        Assert.Equal("999ft", UnitySceneManager.GetActiveScene().name);
+        StartTests.Click(RM.calendar.calendarUndergroundButton);
+        OS1DialogBox box = RM.os1DialogSystem.GetCurrentDialogBox();
+        World.Until(() => box.GetIsShowing() && !RM.os1DialogSystem.GetIsTextReading(), 200);
+        Assert.Equal("<v=mira><w=wander>Down here!</w>", box.dialogText.text);
+        StartTests.Click(RM.os1DialogSystem.nextButton.transform);
+        World.Until(() => UnitySceneManager.GetActiveScene().name == delivery.scene, 300);
+    }
+
+    [Fact]
     public void APhoneConversationFromTheMessagesTableShowsEachBubbleOnItsSideAfterItsDelayTakesAQuackAndCloses()
     {
         Level();
@@ -299,7 +325,6 @@ public class StoryTests
     public void ACutscenePlaysItsShotsLetterboxedWithInputFrozenThenReturnsAndStopAllCutscenesStopsIt()
     {
         Level();
-        Boot.Part<CameraLevelBoundaries>("CameraBounds");
         Camera start = Current();
         ButtonToCam a = View("Shot A", new Vector3(10f, 5f, 0f)), b = View("Shot B", new Vector3(-10f, 5f, 0f));
         int entered = 0;
