@@ -153,6 +153,12 @@ public class ScreensTests
         inv.hudButtonHide._button.Do();
         World.Frames(30);
         Assert.False(inv.inventoryWindow.activeSelf);
+        r.trashopediaButton.Do();                                  // opened again, its close tab comes back up
+        World.Frames(30);
+        Assert.True(inv.hudButtonHide.buttonHolder.transform.localPosition.y > 0.1f);
+        StartTests.Click(inv.hudButtonHide._button);
+        World.Frames(30);
+        Assert.False(inv.inventoryWindow.activeSelf);
         DataManager.Initialize();                                  // the save keeps the item on show
         Assert.Equal(1, DataManager.GetTrashopediaIndex());
 
