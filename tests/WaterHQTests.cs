@@ -59,7 +59,7 @@ public class WaterHQTests
     static IndicatorLight Indicator(string name) { return Rend(Go(name)).gameObject.AddComponent<IndicatorLight>(); }
 
     /// <summary>A delivery's level as the start plays it (banner dismissed, hole open, first view reached), plus what
-    /// these set pieces' levels hold besides: the overlays and the splash puddles find.</summary>
+    /// these set pieces' levels hold besides: the splash puddles find.</summary>
     static void Level()
     {
         World.Reset();
@@ -68,11 +68,6 @@ public class WaterHQTests
         RM.calendar.calendarButton.Do();
         World.Until(() => RM.levelSettings.GetIsPlaying() && !RM.cameraManager.GetMoving(), 300);
         Add<ParticleSystem>("Water Splash Particles");
-        Add<OS1OverlayManager>("Overlays", o => o.overlays = new List<GameOverlay>
-        {
-            new GameOverlay { type = OS1OverlayManager.OverlayType.ActionLines, r = Rend(Go("Lines")) },
-            new GameOverlay { type = OS1OverlayManager.OverlayType.Alarm, r = Rend(Go("Alarm")) },
-        });
         World.Frames(1);
     }
 
