@@ -222,7 +222,7 @@ public static partial class Boot
         for (int i = 0; i < store.items.Length; i++)
         {
             store.itemPositions[i] = Node("Slot" + (i + 1), store.mainScreenHolder.transform).transform;
-            store.itemPositions[i].localPosition = Vector3.right * (i * 3f);
+            store.itemPositions[i].localPosition = new Vector3(i * 3f, -2f, 41f);   // in the HUD camera's view
         }
     }
 
@@ -236,6 +236,7 @@ public static partial class Boot
         }
         inv.inventoryWindow = Node("Window", inv.transform);
         Transform w = inv.inventoryWindow.transform;
+        w.localPosition = new Vector3(0f, -2f, 41f);   // its items and their splines in the HUD camera's view
         inv.uiItemTemplate = ItemTemplate(Prefab<OS1ItemUI>("ItemUI"), OS1ItemUI.UIType.TrashopediaItem).gameObject;
         inv.itemSplineLeft = CollectionSpline("SplineLeft", w, -8f, -2f);
         inv.itemSplineRight = CollectionSpline("SplineRight", w, 2f, 8f);

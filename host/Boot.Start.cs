@@ -15,10 +15,6 @@ public static partial class Boot
     static partial void BuildHudScreens(Transform hud);
     static partial void BuildHudStory(Transform hud);
     static partial void BuildHudControls(Transform hud);
-
-    /// <summary>Where the HUD sits: far below the levels, so that the HUD camera's rays and a level camera's reach
-    /// only their own buttons.</summary>
-    public static readonly Vector3 HudPosition = new Vector3(0f, -1000f, 0f);
     static int buttonSlots;
 
     static partial void RegisterStart()
@@ -91,7 +87,6 @@ public static partial class Boot
     static void BuildHud()
     {
         Transform hud = Part<HUDManager>("_HUD").transform;
-        hud.position = HudPosition;
         buttonSlots = 0;
         Part<HolePositionRaycast>("HolePositionRaycast", hud);
         Part<DCBindings>("Bindings", hud);
@@ -194,12 +189,13 @@ public static partial class Boot
     }
 
     /// <summary>Puts a button that a user presses on the buttons layer (11), at a place of its own in the HUD camera's
-    /// view: the next cell of a grid 41 in front of the camera (the camera labels' depth).</summary>
+    /// view: the next cell of a grid 41 in front of the camera (the camera labels' depth), which sits at the HUD's
+    /// origin. The grid fills from the top row; the rows below y = 0 are left to what the code places itself.</summary>
     public static void Place(GameObject button)
     {
         button.layer = 11;
         int slot = buttonSlots++;
-        button.transform.position = HudPosition + new Vector3(-7.5f + slot % 16, 4f - slot / 16 % 9, 41f);
+        button.transform.position = button.transform.root.position + new Vector3(-7.5f + slot % 16, 4f - slot / 16 % 9, 41f);
         button.GetComponent<BoxCollider>().size = Vector3.one * 0.8f;
     }
 

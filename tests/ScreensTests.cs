@@ -199,9 +199,9 @@ public class ScreensTests
         OS1ItemUI plunger = items.Single(i => i.item.itemName == "Golden Plunger");
         Assert.Equal("--", plunger.textStorePrice.text);
 
-        fuel.Up();
-        RM.os1popup.buttonYes.Do();
-        World.Frames(10);
+        StartTests.Click(fuel);                                     // bought with a click, confirmed with a click
+        StartTests.Click(RM.os1popup.buttonYes);
+        World.Frames(9);
         Assert.StartsWith("<w=wander>$<c=red>", store.pointsText.text);   // ticking down
         World.Frames(80);
         Assert.Equal("<w=wander>$80", store.pointsText.text);
