@@ -21,11 +21,11 @@ public class DisableObjectTriggerAction : TriggerAction {
 	private float destroyTime;
 	
 	/// <summary>
-	/// After ExecuteAction, DestroyGameObject is destroyed once Time.time reaches the stored
+	/// After ExecuteAction, if WillDestroy is set, DestroyGameObject is destroyed once Time.time reaches the stored
 	/// deadline.
 	/// </summary>
 	private void Update() {
-		if(executed) {
+		if(executed && WillDestroy) {
 			if(Time.time >= destroyTime) {
 				Destroy(DestroyGameObject);
 			}
