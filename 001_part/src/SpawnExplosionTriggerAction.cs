@@ -45,6 +45,9 @@ public class SpawnExplosionTriggerAction : TriggerAction {
 	public override void ExecuteAction(float amount = 1) {
 		// Builds a temporary object holding one PointForce wired into its own ForceManager. Update
 		// removes it once Duration has passed.
+		if(spawned) {
+			Destroy(triggerForceObject);
+		}
 		triggerForceObject = new GameObject();
 		triggerForceManager = triggerForceObject.AddComponent<ForceManager>();
 		triggerForce = triggerForceObject.AddComponent<PointForce>();
