@@ -249,6 +249,30 @@ public class ToolkitTests
         Assert.False(trigger.IsTriggered);
     }
 
+    [Fact]
+    public void VelocityChangeTrigger_WithTheDefaultSpan_RunsAsSpanOne_AndFiresWhenItsRuleHolds()
+    {
+        World.Reset();
+        Rigidbody car = Body("car", Vector3.zero);
+        GameObject go = car.gameObject;
+        ParticleSystem ps = Particles(go);
+        VelocityChangeTrigger trigger = go.AddComponent<VelocityChangeTrigger>();
+        trigger.UseMaxVelocityChange = true;
+        trigger.MaxVelocityChange = 1;
+        StopParticlesTriggerAction stop = go.AddComponent<StopParticlesTriggerAction>();
+        stop.Particles = ps;
+        trigger.TriggerActions = new TriggerAction[] { stop };
+        go.SetActive(true);
+        ps.Play();
+
+        // A span of one compares the newest sample with itself: no change, under the max, so it fires.
+        car.velocity = new Vector3(5, 0, 0);
+        World.Frames(5);
+        Assert.Equal(0f, trigger.VelocityDifference);
+        Assert.True(trigger.IsTriggered);
+        Assert.False(ps.isPlaying);
+    }
+
     // ---- the force manager: falloff, masks, the explosion's fade ----
 
     [Fact]

@@ -44,6 +44,9 @@ public class VelocityChangeTrigger : MonoBehaviour {
 		}
 		// CalculationSpan must be at least 1. The cache holds the last CalculationSpan samples,
 		// prefilled with the starting velocity.
+		if(CalculationSpan < 1) {
+			CalculationSpan = 1;
+		}
 		velocityCache = new Vector3[CalculationSpan];
 		angularVelocityCache = new Vector3[CalculationSpan];
 		for(int i=0; i<CalculationSpan; i++)
