@@ -35,6 +35,7 @@ public class BillboardQuad : MonoBehaviour
         }
         else if(billboardType == Type.LockX)
         {
+            targetPosition.y = transform.position.y;
             transform.LookAt(targetPosition);
             transform.Rotate(offsetRotation);
         }
