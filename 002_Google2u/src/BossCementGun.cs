@@ -79,6 +79,7 @@ public class BossCementGun : MonoBehaviour
     float waypointTimer = 9999;
 
     int _numShotsTaken;
+    int _cancelVersion;
 
     public float cementBeamCamShakeAmount = 30;
     public float cementBeamCamShakeFrequency = 5;
@@ -151,6 +152,7 @@ public class BossCementGun : MonoBehaviour
 
     public IEnumerator SlamCementBlocks(int difficulty, float maxTime)
     {
+        var version = _cancelVersion;
         var sets = GetTemplateSetsOfDifficulty(difficulty);
         if (sets.Count > 0)
         {
@@ -164,6 +166,7 @@ public class BossCementGun : MonoBehaviour
                 // any set fits.
                 cementBlocks[i].Slam(template.GetCementBlockTemplates()[i].transform);
                 yield return new WaitForSeconds(timePerBlock);
+                if (version != _cancelVersion) yield break;
             }
         }
     }
@@ -215,7 +218,9 @@ public class BossCementGun : MonoBehaviour
     {
         // Blocks drop during the first 40% of the seek time: with a seek time of 5, that is 2 s
         // spread evenly over the blocks.
+        var version = _cancelVersion;
         yield return StartCoroutine(SlamCementBlocks(GetDifficultyLevel(), crosshairSeekTime * 0.4f));
+        if (version != _cancelVersion) yield break;
         
         StartCoroutine(SetCrosshair(true, true));
         
@@ -246,7 +251,7 @@ public class BossCementGun : MonoBehaviour
             afterSlamBlocks();
         }
         
-        while (timer <= crosshairModifiedSeekTime)
+        while (timer <= crosshairModifiedSeekTime && version == _cancelVersion)
         {
             // Each waypoint is one sample newer than the next, so index 3 makes the crosshair
             // chase where the hole was a few samples ago rather than where it is now. This needs
@@ -283,6 +288,7 @@ public class BossCementGun : MonoBehaviour
             yield return 0;
         }
 
+        if (version != _cancelVersion) yield break;
         StartCoroutine(SetCrosshair(false, true));
         
         // Yielding the iterator runs the shot inside this coroutine, so CrosshairRoutine ends only
@@ -353,6 +359,7 @@ public class BossCementGun : MonoBehaviour
 
     public IEnumerator GunRoutine(Vector3 target)
     {
+        var version = _cancelVersion;
         quadcopter.GetComponent<FallState>().Freeze();
         
         // The mixer stops while firing and returns to its minimum speed after the shot.
@@ -370,7 +377,7 @@ public class BossCementGun : MonoBehaviour
         RM.os1RumbleManager.RumbleStartPriority(0.3f);
         
         float timer = 0;
-        while (timer <= gunHoldTime)
+        while (timer <= gunHoldTime && version == _cancelVersion)
         {
             // The follow index eases from 6 down to 3 and is truncated to an int. The beam first
             // trails older hole positions, then closer ones, so the hole can outrun it early and
@@ -399,6 +406,11 @@ public class BossCementGun : MonoBehaviour
         
         RM.os1RumbleManager.RumbleStopPriority();
         RM.cameraManager.ShakeSequenceEnd(1f);
+        if (version != _cancelVersion)
+        {
+            AudioController.Stop("Boss Cement Gun");
+            yield break;
+        }
         
         _numShotsTaken ++;
         
@@ -423,6 +435,7 @@ public class BossCementGun : MonoBehaviour
     {
         // The object is enabled first so the scale-out animation stays visible; it is disabled
         // again only once hidden.
+        var version = _cancelVersion;
         beam.gameObject.SetActive(true);
 
         // The hidden scale keeps z at 1 and collapses x and y, so the beam shrinks to a line
@@ -447,11 +460,13 @@ public class BossCementGun : MonoBehaviour
             yield return 0;
         }
         
+        if (version != _cancelVersion) yield break;
         beam.gameObject.SetActive(on);
     }
 
     IEnumerator SetHit(bool on, bool animate)
     {
+        var version = _cancelVersion;
         hit.gameObject.SetActive(true);
 
         var goalScale = on ? _hitStartScale : _beamHiddenScale;
@@ -474,11 +489,13 @@ public class BossCementGun : MonoBehaviour
             yield return 0;
         }
         
+        if (version != _cancelVersion) yield break;
         hit.gameObject.SetActive(on);
     }
 
     IEnumerator SetCrosshair(bool on, bool animate)
     {        
+        var version = _cancelVersion;
         crosshair.gameObject.SetActive(true);
         laserBeam.gameObject.SetActive(true);
 
@@ -494,7 +511,7 @@ public class BossCementGun : MonoBehaviour
             var startCrosshairAmount = GetCrosshairAmount();
             // The shader amount is faded by hand alongside the scale ease, starting from its
             // current value so an interrupted fade continues smoothly.
-            while (timer <= transitionTime)
+            while (timer <= transitionTime && version == _cancelVersion)
             {
                 var t = timer / transitionTime;
                 SetCrosshairAmount(Mathf.Lerp(startCrosshairAmount, on ? 1 : 0, t));
@@ -509,6 +526,7 @@ public class BossCementGun : MonoBehaviour
             yield return 0;
         }
         
+        if (version != _cancelVersion) yield break;
         SetCrosshairAmount(on ? 1 : 0);
         SetLaserAmount(on ? 1 : 0);
 
@@ -518,6 +536,7 @@ public class BossCementGun : MonoBehaviour
 
     public IEnumerator CancelCementGun()
     {
+        _cancelVersion++;
         StopCoroutine("CrosshairRoutine");
         StopCoroutine("GunRoutine");
         StopCoroutine("SetBeam");
