@@ -242,6 +242,31 @@ public class BossTests
     }
 
     [Fact]
+    public void J25_BossFight_With100HealthAnd3HaywireBombs_ThreeHaywireHitsExplodeTheBoss()
+    {
+        World.Reset();
+        BossFight fight = Arena(f => f.bossMaxHealth = 100);
+        fight.bossQuadcopter.GetComponent<BossQuadcopter>().numHaywireBombs = 3;
+        World.Frames(2);
+        fight.StartBossFight();
+        // Three bomb hits of 40 end the first phase.
+        for (int hit = 0; hit < 3; hit++)
+        {
+            World.Until(() => State(fight) == BossFight.States.Bombs, 1000);
+            fight.OnBossDamaged();
+            Assert.Equal(BossFight.States.Damaged, State(fight));
+        }
+        World.Until(() => State(fight) == BossFight.States.Charge, 3000);
+        fight.OnBossHackStart();
+        fight.OnBossHackComplete();
+        World.Until(() => UnityEngine.Object.FindObjectsOfType<BossBomb>().Length == 3);
+        World.Frames(1);
+        Assert.Equal(BossFight.States.Haywire, State(fight));
+        for (int hit = 0; hit < 3; hit++) fight.OnBossDamaged();
+        World.Until(() => State(fight) == BossFight.States.Explode, 50);
+    }
+
+    [Fact]
     public void BossFight_ExitsAStateBeforeTheNextEnters_AndAttacksTheHoleWhenTheBombsRunOut()
     {
         World.Reset();

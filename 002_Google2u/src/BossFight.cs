@@ -300,10 +300,10 @@ public class BossFight : MonoBehaviour
         {
             _bossQ.OnTakeDamage();
             
-            // Each haywire hit removes an equal share of max health, rounded. With 100 max health
-            // and 3 haywire bombs, each hit takes 33, so three hits leave 1 and a fourth is needed
-            // to reach zero. A numHaywireBombs of zero divides by zero.
-            _bossCurrentHealth -= Mathf.RoundToInt((float) bossMaxHealth / _bossQ.numHaywireBombs);
+            // Each haywire hit removes an equal share of max health, rounded up. With 100 max health
+            // and 3 haywire bombs, each hit takes 34, so three hits reach zero or below.
+            // A numHaywireBombs of zero divides by zero.
+            _bossCurrentHealth -= Mathf.CeilToInt((float) bossMaxHealth / _bossQ.numHaywireBombs);
             RM.os1StatusBars.GetBar(OS1StatusBarsManager.Type.BossHP).ChangeBossFightBarAmount((float)_bossCurrentHealth / bossMaxHealth, 0.025f, 0.4f);
 
             float bombShakeStrength = 1f;
