@@ -138,6 +138,10 @@ public class BuryObject : MonoBehaviour
             // Lifts the creature one unit so it isn't inside the new mound.
             transform.Translate(Vector3.up * 1);
             heldObj = null;
+
+            ai.SetChaseGoal(null);
+            ai.currentState = State.Wander;
+            ai.likesTag = defaultLikesTag;
         }
     }
 
