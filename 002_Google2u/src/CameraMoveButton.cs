@@ -11,6 +11,7 @@ public class CameraMoveButton : Button
     public float scaleSpeed = 1f;
     public float scaleAmt = 0.25f;
     float offset;
+    float spinAngle;
 
     public GameObject[] navButtons;
 
@@ -22,11 +23,12 @@ public class CameraMoveButton : Button
     }
 
     /// <summary>
-    /// Slerp toward the start rotation each frame, so a spin from Spin settles back at spinSpeed.
+    /// Ease the spin angle toward zero each frame, so a spin from Spin settles back at spinSpeed.
     /// </summary>
     void Update()
     {
-        transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.Euler(startRot), spinSpeed * Time.deltaTime);
+        spinAngle = Mathf.Lerp(spinAngle, 0f, spinSpeed * Time.deltaTime);
+        transform.rotation = Quaternion.Euler(startRot + new Vector3(0, spinAngle, 0));
         float scale = startScale;
         // Example: startScale 1 and scaleAmt 0.25 pulse between 0.75 and 1.25.
         scale = Mathf.Sin((Time.time + offset) * scaleSpeed) * startScale * scaleAmt + startScale;
@@ -40,12 +42,12 @@ public class CameraMoveButton : Button
     }
 
     /// <summary>
-    /// The target angle is rotAmt away from the start, so 360 looks identical and any visible turn
-    /// comes from the Slerp in Update.
+    /// The spin angle starts rotAmt away from the start, and Update turns it back through
+    /// the full amount, so 360 gives a whole visible turn.
     /// </summary>
     void Spin()
     {
         if (rotAmt > 0)
-            transform.rotation = Quaternion.Euler(startRot + new Vector3(0, rotAmt, 0));
+            spinAngle = rotAmt;
     }
 }
