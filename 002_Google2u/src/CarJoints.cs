@@ -91,7 +91,8 @@ public class CarJoints : MonoBehaviour {
     void SetupJoints() {
         for (int i = 0; i < joints.Length; i++) {
             joints[i].autoConfigureConnectedAnchor = true;
-            joints[i].axis = Vector3.up;
+            joints[i].axis = Vector3.right;
+            joints[i].secondaryAxis = Vector3.up;
             // Only linear Y is free, limited and pulled back by the Y drive spring, so wheels bob
             // up and down without sliding or turning against the body.
             joints[i].xMotion = ConfigurableJointMotion.Locked;
@@ -107,6 +108,7 @@ public class CarJoints : MonoBehaviour {
             JointDrive drive = new JointDrive();
             drive.positionSpring = ySpring;
             drive.positionDamper = yDamp;
+            drive.maximumForce = float.MaxValue;
             joints[i].yDrive = drive;
         }
     }

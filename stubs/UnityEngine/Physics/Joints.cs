@@ -22,6 +22,7 @@ namespace UnityEngine
     {
         public float positionSpring { get; set; }
         public float positionDamper { get; set; }
+        public float maximumForce { get; set; }
     }
 
     public class Joint : Component
@@ -137,6 +138,7 @@ namespace UnityEngine
         public ConfigurableJointMotion angularZMotion { get; set; } = ConfigurableJointMotion.Free;
         public SoftJointLimit linearLimit { get; set; }
         public JointDrive yDrive { get; set; }
+        public Vector3 secondaryAxis { get; set; } = Vector3.up;
         public Vector3 targetAngularVelocity { get; set; }
     }
 }
