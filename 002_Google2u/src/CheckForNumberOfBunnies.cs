@@ -81,8 +81,8 @@ public class CheckForNumberOfBunnies : MonoBehaviour
 
     public bool GetMustCollectMoreBunnies()
     {
-        // Still true once all sets are done, because the index never goes past Length.
-        return _currentBunnySet <= bunnySets.Length;
+        // False once all sets are done, because the index stops at Length.
+        return _currentBunnySet < bunnySets.Length;
     }
 
     public int GetCurrentBunnySetIndex()
