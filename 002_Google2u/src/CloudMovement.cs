@@ -57,8 +57,8 @@ public class CloudMovement : MonoBehaviour {
                 newPos.y = originalY + newY;
                 transform.position = newPos;
 
-                // After a strike, omega and amplitude are set to the shake values and eased back
-                // toward the inspector values.
+                // After a strike, omega is set to the shake value and amplitude is raised by the
+                // shake amount, and both are eased back toward the inspector values.
                 if(currentOmega > omegaY)
                 {
                     currentOmega -= 100f * Time.deltaTime;
@@ -135,11 +135,11 @@ public class CloudMovement : MonoBehaviour {
                 scalingTimer = scalingTime;
                 hidden = false;
             }
-            else if(scalingTimer < 0)
+            else if(scalingTimer <= 0 && scalingDirection < 0)
             {
                 scaling = false;
                 hidden = true;
-                scalingTimer = scalingTime;
+                scalingTimer = 0;
             }
         }
 	}
@@ -160,7 +160,7 @@ public class CloudMovement : MonoBehaviour {
     {
         waterParticles.Play();
         currentOmega = shakeOmega;
-        currentAmplitude = shakeAmplitude;
+        currentAmplitude = amplitudeY + shakeAmplitude;
         waterBlast.SetBlast(true, 1f);
         raining = true;
         AudioController.Play("Thunder");
