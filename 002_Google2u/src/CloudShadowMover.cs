@@ -26,8 +26,8 @@ public class CloudShadowMover : MonoBehaviour {
 		transform.localPosition = pos;
 		pos = transform.localPosition;
 		// The Z sway runs at twice the X frequency with half the amplitude, and is based on
-		// origPos.y.
-		pos.z = origPos.y + Mathf.Sin ((Time.time * (speed * intensity)) * 2f + yOffset) * (dist * intensity) / 2f;
+		// origPos.z.
+		pos.z = origPos.z + Mathf.Sin ((Time.time * (speed * intensity)) * 2f + yOffset) * (dist * intensity) / 2f;
 		transform.localPosition = pos;
 	}
 }
