@@ -104,7 +104,7 @@ public class CollisionSpline : MonoBehaviour {
         foreach (CollisionSplineComponent component in CollisionComponents)
         {
 			if (component == null)
-				return;
+				continue;
 
 			component.Bake();
 
