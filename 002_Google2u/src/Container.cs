@@ -49,7 +49,7 @@ public class Container : MonoBehaviour
 
             // Moves about 0.04 units each frame, so speed depends on frame rate; the scale shrinks
             // 0.001 per frame.
-            transform.Translate(transform.forward * 0.04f);
+            transform.Translate(transform.forward * 0.04f, Space.World);
 
             transform.localScale -= new Vector3(0.001f, 0.001f, 0.001f);
         }
@@ -57,8 +57,8 @@ public class Container : MonoBehaviour
         if (hasBeenUnderground) {
             if (transform.GetComponent<Rigidbody>().velocity.y < 0)
             {
-                // Falling, above ground, colliding and within 1 unit of a surface. Every frame
-                // that holds, a new Dump is started for every item; contents are never removed.
+                // Falling, above ground, colliding and within 1 unit of a surface. When that
+                // holds, a Dump is started for every item and the contents are emptied.
                 if (transform.position.y > 0 && GetComponent<Rigidbody>().detectCollisions && IsGrounded())
                 {
                     float wait = 0f;
@@ -71,6 +71,7 @@ public class Container : MonoBehaviour
                             wait += ejectDelay;
                         }
                     }
+                    contents.Clear();
                 }
             }
         }
