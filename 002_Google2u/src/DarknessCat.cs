@@ -108,6 +108,7 @@ public class DarknessCat : MonoBehaviour
                                 // by default) before contact counts; leaving range resets the
                                 // timer.
                                 if (scareTimer > scareTime) {
+                                    scareTimer = 0f;
                                     OnContact(RM.flashlight.turnedOn);
                                 }
                                 else {
