@@ -62,6 +62,26 @@ public class StartTests
     }
 
     [Fact]
+    public void AfterTheLastDeliveryIsCompletedContinueStillPlaysTheLastLevel()
+    {
+        World.Reset();
+        DataManager.Initialize();
+        DataManager.SetCurrentDelivery(global::Boot.DeliveryScenes.Length - 1);   // a save at the last delivery
+        UnitySceneManager.LoadScene(global::Boot.IntroScene);
+        for (int round = 0; round < 2; round++)   // the second time the save holds the list's Count
+        {
+            World.Until(() => UnitySceneManager.GetActiveScene().name == "titlescreen" && RM.titleScreen.buttonContinue.GetButtonIsActive(), 1000);
+            World.Frames(30);
+            Click(RM.titleScreen.buttonContinue);
+            World.Until(() => UnitySceneManager.GetActiveScene().name == global::Boot.DeliveryScenes[2] && !RM.sceneManager.GetIsLoadingScene(), 300);
+            RM.sceneManager.OnLevelComplete();
+            World.Until(() => UnitySceneManager.GetActiveScene().name == "scn_credits" && !RM.sceneManager.GetIsLoadingScene(), 300);
+            Assert.Equal(DataManager.GetDeliveryList().Count, DataManager.GetCurrentDelivery());
+            RM.sceneManager.OnResetGame();
+        }
+    }
+
+    [Fact]
     public void SaveDataComesBackOnTheNextStartAndACorruptFileGivesDefaults()
     {
         World.Reset();

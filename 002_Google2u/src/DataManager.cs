@@ -362,8 +362,8 @@ public class DataManager {
 	}
 	
 	/// <summary>
-	/// The range check only logs. With a non-empty list, an out-of-range index still reaches the
-	/// indexer and throws.
+	/// The range check only logs. With a non-empty list, an out-of-range index is clamped to the
+	/// nearest valid delivery for the returned value.
 	/// </summary>
 	public static OS1Delivery GetCurrentDeliveryData() {
 		if(gameData.deliveryIndex < 0 || gameData.deliveryIndex >= deliveryList.Count) {
@@ -373,7 +373,7 @@ public class DataManager {
 				return null;
 			}
 		}
-		return deliveryList[ gameData.deliveryIndex ];
+		return deliveryList[ Mathf.Clamp(gameData.deliveryIndex, 0, deliveryList.Count - 1) ];
 	}
 	
 	public static void SetDepthOfField ( int newDof ) {

@@ -8,7 +8,7 @@ public class MultiLevelManager : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        Setup(DataManager.GetDeliveryData(DataManager.GetCurrentDelivery()));
+        Setup(DataManager.GetCurrentDeliveryData());
     }
 
     /// <summary>

@@ -52,7 +52,7 @@ public class SceneManager : MonoBehaviour
                 RM.cameraManager.PlayOutroChapter();
             }
 
-            OS1Delivery deliveryData = DataManager.GetDeliveryData(DataManager.GetCurrentDelivery());
+            OS1Delivery deliveryData = DataManager.GetCurrentDeliveryData();
 
             string nextScene = deliveryData.GetNextScene();
 
