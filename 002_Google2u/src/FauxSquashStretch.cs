@@ -62,7 +62,7 @@ public class FauxSquashStretch : MonoBehaviour {
 		// turns the squash axis and not the mesh.
 		meshTransform.SetParent (this.transform);
 
-		squashHolder.rotation = Quaternion.Slerp (squashHolder.rotation, Quaternion.Euler (_r.velocity), rotationSpeed*Time.deltaTime);
+		squashHolder.rotation = Quaternion.Slerp (squashHolder.rotation, _r.velocity == Vector3.zero ? Quaternion.identity : Quaternion.FromToRotation (Vector3.up, _r.velocity), rotationSpeed*Time.deltaTime);
 
 		meshTransform.SetParent (squashHolder);
 		meshTransform.localScale = meshStartScale;
