@@ -212,7 +212,7 @@ public class CreatureTests
         GameObject fly = Food(new Vector3(2f, 1f, 0f), "fly");
         fly.AddComponent<FallState>().hasShadow = false;
 
-        World.Frames(2);
+        World.Until(() => frog.GetComponent<SpringJoint>() != null, 20);   // its first step reads as a takeoff: the launch cooldown first
         SpringJoint tongue = frog.GetComponent<SpringJoint>();
         Assert.Equal(fly.GetComponent<Rigidbody>(), tongue.connectedBody);
         Assert.True(fb.tongueHolder.activeSelf);

@@ -136,9 +136,8 @@ public class FrogBehavior : MonoBehaviour {
         if (_lastFrogYPosition <= 0.1 && transform.GetPositionY() > 0.1) {
             cooldown = cooldownTimeAfterLaunch;
         }
-        // Grabbing is allowed only once the cooldown has fallen below one second, not zero; a
-        // cooldown of 0.25 after launch passes this at once.
-        if (cooldown < 1f) {
+        // Grabbing is allowed only once the cooldown has run out.
+        if (cooldown <= 0f) {
             if (!_isAttached) {
 
                 if(frog.position.y > 0.1f)
