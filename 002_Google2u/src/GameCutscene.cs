@@ -123,6 +123,9 @@ public class GameCutscene : MonoBehaviour {
 		}
 		
 		RM.cameraBounds.SetFreezeUpdate(false);
+		if (disableCameraBoundsDuringCutscene && _isPlaying) {
+			RM.cameraBounds.SetCollision(true);
+		}
 		
 		if (!RM.os1DialogSystem.GetIsDialogSystemRunning()) { 
 		RM.os1DialogSystem.GetCurrentDialogBox().SetLetterbox(false);
