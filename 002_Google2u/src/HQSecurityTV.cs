@@ -52,7 +52,7 @@ public class HQSecurityTV : MonoBehaviour
 
 			case Channel.Anthropology:
 				GetCam(Channel.Anthropology).Set( true, false, true );
-				GetCam(Channel.Biology).Set( false, false, false );
+				GetCam(Channel.Biology).Set( true, false, false );
 				GetCam(Channel.Outside).Set( true, false, false );
 				break;
 
