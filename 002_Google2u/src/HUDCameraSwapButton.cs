@@ -19,9 +19,9 @@ public class HUDCameraSwapButton : MonoBehaviour {
 
         origRot = button.transform.rotation.eulerAngles;
         turnedRot = origRot;
-        // This multiplies y by 180 rather than adding 180, so the turned angle depends on the
+        // This adds 180 to y, so the turned angle is a half turn from the
         // starting y.
-        turnedRot.y *= 180;
+        turnedRot.y += 180;
         goalRot = origRot;
 
         origPos = button.transform.position;
