@@ -9,6 +9,8 @@ public class HUDManager : MonoBehaviour {
 		// The HUD object outlives scene loads, and its children are switched on at Awake.
 		DontDestroyOnLoad(gameObject); 
 		
+		UnityEngine.SceneManagement.SceneManager.sceneLoaded += OnSceneLoaded;
+
 		// turn all children back on
 		foreach (Transform child in transform) 
 		{
@@ -26,5 +28,10 @@ public class HUDManager : MonoBehaviour {
 				Destroy(child.gameObject);
 			}
 		}
+	}
+
+	void OnDestroy()
+	{
+		UnityEngine.SceneManagement.SceneManager.sceneLoaded -= OnSceneLoaded;
 	}
 }
