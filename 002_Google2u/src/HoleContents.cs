@@ -466,9 +466,8 @@ public class HoleContents : MonoBehaviour {
 			if(object1.CompareTag("corn")){
 				return null;
 			}else{
-				// object2 here is corn already in the pile, and RemoveAt drops the last entry, so
-				// this only removes the corn when it sits on top.
-				contents.RemoveAt(contents.Count - 1);
+				// object2 here is corn already in the pile; it is removed wherever it sits.
+				contents.Remove(object2);
 				return null;
 			}
 		}
