@@ -37,6 +37,7 @@ public class HoleSnake : MonoBehaviour {
 	public float vel = 10f;
 
 	Coroutine snakeMoveCoroutine;
+	private int issuedShrinks = 0;
 
 	// Use this for initialization
 	void Start ()
@@ -139,15 +140,19 @@ public class HoleSnake : MonoBehaviour {
 				yield return 0;
 				delayTimer += 1f * Time.deltaTime;
 			}
-			// Applied after the delay, so toggling off during the delay issues an unshrink with no
-			// matching shrink.
+			// Applied after the delay. The count lets an unshrink pair only with a shrink that was issued.
 			RM.holeScale.ChangeScale(HoleScale.ScaleAction.shrink, holeShrinkScale);
+			issuedShrinks++;
 			SetJointsLayer(LayerMask.NameToLayer("Fall"));
 		}
 		else
 		{
-			Debug.Log("unshrinking");
-			RM.holeScale.ChangeScale(HoleScale.ScaleAction.unshrink, holeShrinkScale);
+			if( issuedShrinks > 0 )
+			{
+				Debug.Log("unshrinking");
+				RM.holeScale.ChangeScale(HoleScale.ScaleAction.unshrink, holeShrinkScale);
+				issuedShrinks--;
+			}
 		}
 		// Set true even when turning off, so the holder stays visible during the exit slide. It is
 		// cleared at the end.
