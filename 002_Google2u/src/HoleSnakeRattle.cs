@@ -70,7 +70,7 @@ public class HoleSnakeRattle : MonoBehaviour {
 				float perpendicularness = 1f - Vector3.Dot(_rigidbody.velocity.normalized, avgVel);
 				float vol = perpendicularness * Mathf.InverseLerp(0f, loopMagnitude, _rigidbody.velocity.magnitude);
 
-				audioObj.volume = totalVolume * Mathf.Lerp(audioObj.volume, vol, loopVolumeEase * Time.deltaTime);
+				audioObj.volume = Mathf.Lerp(audioObj.volume, totalVolume * vol, loopVolumeEase * Time.deltaTime);
 				Vector3 avg = Vector3.zero;
 				// Shifts the history one slot, newest in slot 0, then averages the six normalized
 				// velocities.
