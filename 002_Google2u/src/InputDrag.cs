@@ -195,7 +195,7 @@ public class InputDrag : MonoBehaviour
 
     void SetDragPlane(Vector3 pos, Quaternion rot)
     {
-        ShowDragPlane(false);
+        ShowDragPlane(true);
         dragPlane.position = pos;
         dragPlane.rotation = rot;
     }
