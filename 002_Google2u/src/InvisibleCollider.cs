@@ -105,7 +105,7 @@ public class InvisibleCollider : MonoBehaviour {
 	public static Material[] GetMats(){
 		Material[] mats = new Material[_mats.Length];
 		for (int i = 0; i < _mats.Length; i++) {
-			mats [i] =  Resources.Load ("Materials/"+_mats[i], typeof(Material))as Material;
+			mats [i] =  Resources.Load ("Materials/"+System.IO.Path.GetFileNameWithoutExtension(_mats[i]), typeof(Material))as Material;
 		}
 		return mats;
 	}
