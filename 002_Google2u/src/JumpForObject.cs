@@ -115,7 +115,14 @@ public class JumpForObject : MonoBehaviour {
 
         canJump = false;
         StartCoroutine(CooldownJump());
+        StartCoroutine(ReenableStabilizer());
 
+    }
+
+    private IEnumerator ReenableStabilizer()
+    {
+        yield return new WaitForSeconds(cooldownMax / 2f);
+        stabilizer.enabled = true;
     }
 
     IEnumerator JumpForObj()
