@@ -84,6 +84,8 @@ public class LevelSettings : MonoBehaviour
 
     private bool _isPlaying = false;
 
+    private bool _introStarted = false;
+
     private Coroutine _locationDisplayRoutine;
 	#endregion
 	#region Methods
@@ -173,6 +175,8 @@ public class LevelSettings : MonoBehaviour
     /// </summary>
     public void PlayIntro()
 	{
+        _introStarted = true;
+
         if (RM.gameUI != null)
         {
             RM.gameUI.SetCharacter(deliveryData.holeCharacter);
@@ -408,7 +412,7 @@ public class LevelSettings : MonoBehaviour
 	
 	public void OnCalendarComplete()
 	{		
-		if (startLevelOnDisplayComplete)
+		if (startLevelOnDisplayComplete && !_introStarted)
 		{
 			ForceStartLevel();
 		}
