@@ -292,6 +292,10 @@ public class PropTests
         // A fog type with no profile turns the fog off.
         lights.SetFogOverview();
         Assert.False(RenderSettings.fog);
+        // A light type with no profile (Night) keeps the current light.
+        lights.SetAmbientNight(true);
+        World.Frames(5);
+        Assert.Equal(Color.white, RenderSettings.ambientLight);
     }
 
     [Fact]

@@ -243,7 +243,11 @@ public class LightManager : MonoBehaviour
 
         Color c = Color.black;
         AmbientLightProfile profile = GetLightProfileByType(s);
-        // A type missing from lightProfiles gives a null profile, and this line throws.
+        // A type missing from lightProfiles gives a null profile and keeps the current light.
+        if (profile == null)
+        {
+            return;
+        }
         c = profile.lightColor;
         SetAmbientColor(c, animate, time);
         if(profile.changeSkyColor)
