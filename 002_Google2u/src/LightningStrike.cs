@@ -64,8 +64,8 @@ public class LightningStrike : MonoBehaviour
         {
             if(oneTime)
             {
-                // Destroys only this component; the LineRenderer stays, still enabled and showing
-                // the last line.
+                // Destroys only this component; the LineRenderer stays, but hidden.
+                line.enabled = false;
                 Destroy(this);
             }
 
@@ -79,8 +79,7 @@ public class LightningStrike : MonoBehaviour
     void CheckForObject()
     {
         Transform currentTarget = null;
-        // The list can hold this object's own tag, in which case its distance is 0 and it targets
-        // itself.
+        // The list can hold this object's own tag, in which case it is skipped below.
         GameObject[] conducts = GameObject.FindGameObjectsWithTag("conductor");
         GameObject _closestConductor = null;
         float minDistSqr = Mathf.Infinity;
@@ -92,7 +91,7 @@ public class LightningStrike : MonoBehaviour
 
             // Skips conductors whose bolt points back at this one, so two bolts don't just arc to
             // each other.
-            if(bolt == null || bolt.target != transform)
+            if(item != gameObject && (bolt == null || bolt.target != transform))
             {
                 Vector3 conductPos = item.transform.position - currentPos;
                 float distSqr = conductPos.sqrMagnitude;
