@@ -129,6 +129,7 @@ public class LoadingTruck : MonoBehaviour
             cooldownTimer = 0;
 
             GameObject g = objs[objs.Count - 1];
+            g.transform.position = launchPoint.position;
 
             g.SetActive(true);
             objs.RemoveAt(objs.Count - 1);
