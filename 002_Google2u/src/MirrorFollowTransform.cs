@@ -23,9 +23,9 @@ public class MirrorFollowTransform : MonoBehaviour {
 	/// The offsets are taken once, so later changes to the follower's own pose are overwritten.
 	/// </summary>
 	void Start () {
-		posOffset = follow.position - transform.position;
-		rotOffset = follow.eulerAngles - transform.eulerAngles;
-		scaleOffset = follow.localScale - transform.localScale;
+		posOffset = transform.position - follow.position;
+		rotOffset = transform.eulerAngles - follow.eulerAngles;
+		scaleOffset = transform.localScale - follow.localScale;
 	}
 	
 	void Update () {
@@ -48,7 +48,7 @@ public class MirrorFollowTransform : MonoBehaviour {
 		if (followScale) {
 			if (maintainScaleOffset) {
 				// The scale offset is added, not multiplied: follow 2 and self 1 gives an offset
-				// of 1, so follow 4 gives 5.
+				// of -1, so follow 4 gives 3.
 				transform.localScale = follow.localScale + scaleOffset;
 			}else {
 				transform.localScale = follow.localScale;
