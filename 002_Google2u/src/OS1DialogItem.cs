@@ -88,8 +88,8 @@ public class OS1DialogItem
 	public float fadeTime = 2.0f;
 
 	/// <summary>
-	/// Copies field by field. soundEffectStop and onCompleteAction are not copied, so a copy starts
-	/// with the defaults for both.
+	/// Copies field by field. onCompleteAction is not copied, so a copy starts
+	/// with its default.
 	/// </summary>
 	public OS1DialogItem(OS1DialogItem copy)
 	{
@@ -106,6 +106,7 @@ public class OS1DialogItem
 		musicTrack = copy.musicTrack;
 		musicAction = copy.musicAction;
 		soundEffectName = copy.soundEffectName;
+		soundEffectStop = copy.soundEffectStop;
 		actorToLookAt = copy.actorToLookAt;
 		newCharacterContext = copy.newCharacterContext;
 		animationName = copy.animationName;
