@@ -289,6 +289,7 @@ public class OS1GameUI : MonoBehaviour {
 
 			if ( holeObj != null ) {
 				SetObjectLayer( 0 );
+				holeObj.GetComponent< FallState >().freezeUntilCamera = 0;
 			}
 
 			if ( goingIn ) {
