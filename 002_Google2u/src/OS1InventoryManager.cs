@@ -79,6 +79,7 @@ public class OS1InventoryManager : MonoBehaviour
 	private bool debugItemEditor;
 	private float _bgOffset;
 	private int _numNewItems;
+	private int _newItemsDeliveryIndex;
 
 	public float holderLimitDamp = 3f;
 	public SpringVector3 holderPositionSpring;
@@ -278,9 +279,9 @@ public class OS1InventoryManager : MonoBehaviour
 		for (int i = 0; i < number; i++) {
 			OS1ItemUI itemUI = GetItemUIFromDatabase(_currentlyOwnedItems[i]);
 			itemUI.gameObject.SetActive(true);
-			// Items are added in delivery order, and only the current delivery adds to
-			// _numNewItems, so the flags are counted from the start of the list.
-			if (i < _numNewItems) {
+			// Only the current delivery adds to _numNewItems, so its items are the new ones.
+			OS1Delivery itemDelivery = _currentlyOwnedItems[i].GetDelivery();
+			if (_numNewItems > 0 && itemDelivery != null && itemDelivery.index == _newItemsDeliveryIndex) {
 				itemUI.SetNew(true);
 			} else {
 				itemUI.SetNew(false);
@@ -336,6 +337,7 @@ public class OS1InventoryManager : MonoBehaviour
 	public void SetupInventory(List<OS1Delivery> newDeliveryList, int currentIndex, bool showAllCollected = false)
 	{
 		_numNewItems = 0;
+		_newItemsDeliveryIndex = currentIndex;
 		_currentlyOwnedItems = new List<OS1InventoryItem>();
 		if (showAllCollected) {
 			for (int i = 0; i < newDeliveryList.Count; i++) {
@@ -354,7 +356,9 @@ public class OS1InventoryManager : MonoBehaviour
 			}
 			// Clamped so a saved index from a longer list stays in range; an empty list gives -1
 			// here.
-			selectedItemIndex = Mathf.Min(DataManager.GetTrashopediaIndex(), _currentlyOwnedItems.Count - 1);
+			int savedIndex = DataManager.GetTrashopediaIndex();
+			OS1InventoryItem savedItem = (savedIndex >= 0 && savedIndex < _items.Count) ? _items[savedIndex].item : null;
+			selectedItemIndex = Mathf.Min(_currentlyOwnedItems.IndexOf(savedItem), _currentlyOwnedItems.Count - 1);
 			locationScrollButtons.SetActive(currentIndex > 2 || (DataManager.gameData != null && DataManager.GetGameComplete() == true));
 		} else {
 			// Only the current delivery's items are listed, with no location jumps.
