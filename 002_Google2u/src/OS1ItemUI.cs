@@ -69,8 +69,7 @@ public class OS1ItemUI : Button
 	{
 		if (newIcon != null)
 			newIcon.SetActive(isNew);
-		if (newIcon != null)
-			newIcon.SetActive(false);
+		_isNew = isNew;
 	}
 
 	/// <summary>
