@@ -55,10 +55,10 @@ public class OS1LayoutGroup : MonoBehaviour
                 top = transform.position + Vector3.up * len * 0.5f;
 
                 Vector3 middle = Vector3.Lerp(bottom, top, 0.5f);
-                // With an even count the middle sits half a step up; example, 2 elements of height
+                // With an even count the middle sits half a step down; example, 2 elements of height
                 // 1 are placed at +0.5 and −0.5.
                 if (!(elements.Count.IsOdd()))
-                    middle += Vector3.up * (elementSize.y * 0.5f);
+                    middle -= Vector3.up * (elementSize.y * 0.5f);
 
                 elements[i].position = middle - Vector3.up * elementSize.y * (i - elements.Count / 2);
             }
@@ -80,8 +80,8 @@ public class OS1LayoutGroup : MonoBehaviour
                 top -= Vector3.up * elementSize.y * 0.5f;
                 bottom += Vector3.up * elementSize.y * 0.5f;
 
-                // With one element this divides 0 by 0, giving NaN positions.
-                elements[i].position = Vector3.Lerp(top, bottom, i / (elements.Count - 1f));
+                // With one element it is placed in the middle.
+                elements[i].position = Vector3.Lerp(top, bottom, elements.Count > 1 ? i / (elements.Count - 1f) : 0.5f);
             }
             // This is an "if", not "else if", so the chain below starts again here.
             if (layout == LayoutType.Bottom)
@@ -111,8 +111,8 @@ public class OS1LayoutGroup : MonoBehaviour
 
                 if (len > area.x)
                 {
-                    left = transform.position - Vector3.right * len * 0.5f;
-                    right = transform.position + Vector3.right * len * 0.5f;
+                    left = transform.position + Vector3.right * len * 0.5f;
+                    right = transform.position - Vector3.right * len * 0.5f;
                 }
                 else
                 {
@@ -125,7 +125,7 @@ public class OS1LayoutGroup : MonoBehaviour
                 left -= Vector3.right * elementSize.x * 0.5f;
                 right += Vector3.right * elementSize.x * 0.5f;
 
-                elements[i].position = Vector3.Lerp(right, left, i / (elements.Count - 1f));
+                elements[i].position = Vector3.Lerp(right, left, elements.Count > 1 ? i / (elements.Count - 1f) : 0.5f);
             }
             else if (layout == LayoutType.Left)
             {
