@@ -135,7 +135,7 @@ public class OS1MaterialTransition {
 		}
 
 		public void SetFloat(float t, float transitionAmount){
-			SetFloat(Mathf.Lerp(_floatTransition,t,transitionAmount));
+			_mat.SetFloat(key,Mathf.Lerp(_floatTransition,_floatRange.Lerp(t),transitionAmount));
 		}
 
 		/// <summary>
