@@ -293,7 +293,7 @@ public class StoryTests
         Assert.Equal(0, messages);                                  // the first block's end passed it on
         World.Until(() => !box.GetIsShowing(), 40);
         World.Frames(1);
-        Assert.Equal(2, messages);                                  // the chain's end, then the box closing
+        Assert.Equal(1, messages);                                  // once, at the chain's end with the box closed
 
         int skipped = 0;
         OS1DialogItem wait = Item(OS1DialogItem.Type.Dialog, null, "Wait for me");

@@ -29,13 +29,13 @@ public class OS1MessengerPlayer : MonoBehaviour
             yield return null;
         }
 
-        // The callback can fire both here and after the box hides, so onBlockComplete may be
-        // raised twice.
-        RM.os1DialogSystem.StartBlock(block, () => OnMessageComplete());
+        // The callback only records that the block finished; onBlockComplete is raised once below.
+        bool blockFinished = false;
+        RM.os1DialogSystem.StartBlock(block, () => blockFinished = true);
 
-        // Polled on the frame of StartBlock itself; if the box is not showing yet, the loop ends
-        // at once.
-        while (RM.os1DialogSystem.GetCurrentDialogBox().GetIsShowing())
+        // Wait until the block has finished, or another block has taken over and ended, and the box
+        // is no longer showing.
+        while ((!blockFinished && RM.os1DialogSystem.GetIsDialogSystemRunning()) || RM.os1DialogSystem.GetCurrentDialogBox().GetIsShowing())
         {
             yield return null;
         }
