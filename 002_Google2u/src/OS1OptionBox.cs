@@ -12,13 +12,11 @@ public class OS1OptionBox<T> {
 	/// Keeps a reference to the caller's list, not a copy of it.
 	/// </summary>
 	public void SetupOptionBox(List<OS1Option<T>> newOptions, int selected){
-		options.Clear();
 		options = newOptions;
 		Refresh(selected);
 	}
 
 	public void SetupOptionBox(List<OS1Option<T>> newOptions, T startingValue){
-		options.Clear();
 		options = newOptions;
 		SetSelectedOption(startingValue);
 	}
