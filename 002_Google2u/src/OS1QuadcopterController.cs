@@ -91,8 +91,8 @@ public class OS1QuadcopterController : MonoBehaviour {
 							_currentUIButtonSet._stmTurnAndHeight.Rebuild();
 						}
 					}
-					// Stops searching this set's schemes; later sets are still checked.
-					break;
+					// Stops searching; later sets are not checked.
+					return;
 				}
 			}
 		}
