@@ -140,6 +140,7 @@ public class OS1ScreenFade : MonoBehaviour
 		RM.musicManager.StopMusic();
 		RM.musicManager.StopAmbience();
 		float timer = 0f;
+		IEnumerator ownerFade = fadeIEnum;
 		_skipText = false;
 		textTransitionHolder.SetActive(value: true);
 		textTransitionButton.gameObject.SetActive(value: false);
@@ -169,7 +170,10 @@ public class OS1ScreenFade : MonoBehaviour
 		{
 			onComplete();
 		}
-		fadeIEnum = null;
+		if (fadeIEnum == ownerFade)
+		{
+			fadeIEnum = null;
+		}
 	}
 
 	public void OnPressTextTransitionButton()
