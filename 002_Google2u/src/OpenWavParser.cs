@@ -43,7 +43,7 @@ public static class OpenWavParser {
                                 float audioFloatValue = ( (float)spl16bit ) / 32768.0f;
                                 samples[ i ] = audioFloatValue;
                         }
-                        AudioClip audioClip = AudioClip.Create( name, sampleCount, channels, sampleRate, stream );
+                        AudioClip audioClip = AudioClip.Create( name, sampleCount / channels, channels, sampleRate, stream );
                         audioClip.SetData( samples, 0 );
                         return audioClip;
             } else {
@@ -57,7 +57,7 @@ public static class OpenWavParser {
     /// </summary>
     public static byte[] AudioClipToByteArray( AudioClip clip ) {
 
-                int sampleCount = clip.samples;
+                int sampleCount = clip.samples * clip.channels;
                 float[] samples = new float[ sampleCount ];
                 clip.GetData( samples, 0 );
 
