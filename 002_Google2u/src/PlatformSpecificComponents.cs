@@ -33,8 +33,8 @@ public class PlatformSpecificComponentSet
     {
         bool disable = false;
 
-        // The flag becomes true if any listed platform matches. Desktop matches on every device,
-        // because it is not checked against the running platform.
+        // The flag becomes true if any listed platform matches. Desktop matches on any device
+        // that is neither a console nor a mobile platform.
         for (int i = 0; i < _platforms.Length; i++)
         {
             if (_platforms[i] == PlatformSpecificComponents.Platform.Console && Application.isConsolePlatform)
@@ -45,7 +45,7 @@ public class PlatformSpecificComponentSet
             {
                 disable = true;
             }
-            else if(_platforms[i] == PlatformSpecificComponents.Platform.Desktop)
+            else if(_platforms[i] == PlatformSpecificComponents.Platform.Desktop && !Application.isConsolePlatform && !Application.isMobilePlatform)
             {
                 disable = true;
             }
