@@ -141,9 +141,9 @@ public class PolaroidCamera : MonoBehaviour
 		Transform subject = null;
 		if (_mode != Mode.PhotographerLoop)
 		{
-			// Assumes an object tagged photosubject exists; position is read without a null check.
+			// The closest object tagged photosubject, if any, is looked up before the flash.
 			subject = Utils.FindClosestTransformWithTag(base.transform, "photosubject", false);
-			if (Vector3.Distance(base.transform.position, subject.position) < stunRange)
+			if (subject != null && Vector3.Distance(base.transform.position, subject.position) < stunRange)
 			{
 				// Turning to face the subject finishes 0.05 s before the flash, and only inside
 				// stunRange.
