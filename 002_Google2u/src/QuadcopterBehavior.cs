@@ -445,7 +445,11 @@ public class QuadcopterBehavior : MonoBehaviour
 
     public void StopAllTravel()
     {
-        StopCoroutine("TravelAnimateRoutine");
+        if (_travelAnimateRoutine != null)
+        {
+            StopCoroutine(_travelAnimateRoutine);
+            _travelAnimateRoutine = null;
+        }
     }
 
     public IEnumerator Travel(TravelType type, Transform destination, Spline path = null, bool releaseAfterTravel = true, bool useRotation = true, float animMoveTime = 0.66f, float animRotateTime = 0.3f)
@@ -470,7 +474,8 @@ public class QuadcopterBehavior : MonoBehaviour
         }
         else if (type == TravelType.Animate)
         {
-            yield return TravelAnimateRoutine(destination, path, releaseAfterTravel, useRotation, animMoveTime, animRotateTime);
+            _travelAnimateRoutine = StartCoroutine(TravelAnimateRoutine(destination, path, releaseAfterTravel, useRotation, animMoveTime, animRotateTime));
+            yield return _travelAnimateRoutine;
         }
         else if (type == TravelType.Fly)
         {
