@@ -106,11 +106,11 @@ public class RangerRadio : MonoBehaviour {
     }
 
     public void OnDangerEvent(int dangerPoints) {
-        // An event that arrives during a routine is queued, and execution still goes on to start
-        // another routine, so two can run at once.
+        // An event that arrives during a routine is queued and replayed once that routine ends.
         if (dangerCoroutine != null) {
             Debug.Log("Received a danger event while carrying out the danger routine. Queuing.");
             dangerEventQueue.Add(dangerPoints);
+            return;
         }
         
         if (_exceededMaxDangerLevel) return;
@@ -132,12 +132,11 @@ public class RangerRadio : MonoBehaviour {
         AudioController.Play("Snake Danger Increment");
         
         RM.os1RumbleManager.Rumble_ImpactSmall();
-        // Steps up one level per escalationTime. Passing maxDangerLevel calls the breakdown on
-        // every further step, so a large jump can start it more than once.
+        // Steps up one level per escalationTime. Passing maxDangerLevel starts the breakdown once.
         while (dangerLevel < newDangerLevel) {
             dangerLevel++;
             if (dangerLevel>maxDangerLevel) {
-                OnExceedMaxDangerLevel();
+                if (!_exceededMaxDangerLevel) OnExceedMaxDangerLevel();
             }
             else {
                 SetDangerLevelSign(dangerLevel);
