@@ -528,6 +528,13 @@ public class WaterHQTests
         Assert.False(door.activeSelf);
         Assert.True(door.transform.position.y < -1.5f);
         Assert.False(AudioController.IsPlaying("HQ Alarm"));
+        // A later rocket that hits bare scenery (no Rigidbody) explodes there as well.
+        lab.fireworkDispenser.CreateFirework();
+        RocketProjectile stray = lab.fireworkDispenser.lastFirework.GetComponent<RocketProjectile>();
+        World.Frames(1);
+        stray.SendMessage("OnTriggerEnter", Go("Lab Wall").AddComponent<BoxCollider>());
+        World.Frames(1);
+        Assert.False(stray.GetComponent<Renderer>().enabled);
 
         // A sprinkler puddle fills the hole; the water carries the lab's electricity into the rotator.
         RM.holeTriggerTop.SendMessage("OnTriggerEnter", puddle.GetComponent<Collider>());

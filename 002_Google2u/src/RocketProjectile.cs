@@ -50,7 +50,7 @@ public class RocketProjectile : MonoBehaviour {
 		if(transform.position.y > startPosition.y + HEIGHT_MAX)
 			Explode();
 
-		transform.Translate(transform.up * speed * (1 * Time.deltaTime));
+		transform.Translate(transform.up * speed * (1 * Time.deltaTime), Space.World);
 
 		// Within 5 units the projectile is pulled onto the goal; only a found RocketGoal can be
 		// that close, so goalTransform is set here.
@@ -85,9 +85,12 @@ public class RocketProjectile : MonoBehaviour {
 				ventTrigger.OnHit();
 			}
 
-			// Assumes whatever was hit has a Rigidbody.
-			c.GetComponent<Rigidbody>().AddForce(Vector3.up * 2, ForceMode.VelocityChange);
-			c.GetComponent<Rigidbody>().AddTorque(Random.onUnitSphere * 0.2f);
+			// Only pushes whatever was hit when it has a Rigidbody.
+			Rigidbody hitBody = c.GetComponent<Rigidbody>();
+			if(hitBody != null){
+				hitBody.AddForce(Vector3.up * 2, ForceMode.VelocityChange);
+				hitBody.AddTorque(Random.onUnitSphere * 0.2f);
+			}
 
 			Explode();
 		}
