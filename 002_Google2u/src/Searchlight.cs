@@ -154,7 +154,7 @@ public class Searchlight : MonoBehaviour {
 				followTransform = null;
 				SetState(State.Scanning);
 			}
-		else SetState(State.Scanning);
+		else if(currentState != State.Scanning) SetState(State.Scanning);
 
 
 		//Add stupid noise
