@@ -25,6 +25,10 @@ public class SetPhysicsOnCameraMove : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
+        if (ignoreCollisionsOnStart != null && ignoreCollisionsOnStart.Length >= 2)
+        {
+            IgnoreCollisions();
+        }
     }
 
     /// <summary>
