@@ -120,8 +120,8 @@ public class SoupKitchenManager : MonoBehaviour {
 
     void _SpawnCockroach() {
         for (int i = 0; i < liveCockroaches.Count; i++) {
-            // This line reads .name before the null check, so a destroyed entry throws here.
-            Debug.Log("Iterating through cockroach list: " + i + ". Current Roach = '" + liveCockroaches[i].name);
+            // This line reads .name only for an entry that has not been destroyed.
+            Debug.Log("Iterating through cockroach list: " + i + ". Current Roach = '" + (liveCockroaches[i] != null ? liveCockroaches[i].name : "null"));
             if (liveCockroaches[i] == null) {
                 // Removing while counting up skips the element that follows; the next call catches
                 // it.
