@@ -56,7 +56,8 @@ public class SoupManager : MonoBehaviour
 
 	public void ResetIngredients()
 	{
-		// Exactly 2 salt and 3 pepper marks the secret soup. Once set, this flag stays set here.
+		// Exactly 2 salt and 3 pepper marks the secret soup. The flag reflects only the latest soup.
+		wasLastSoupSecret = false;
 		if(numSalt == 2 && numPepper == 3)
 		{
 			wasLastSoupSecret = true;
