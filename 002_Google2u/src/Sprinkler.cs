@@ -32,6 +32,7 @@ public class Sprinkler : MonoBehaviour {
 			oscillate *= -0.15f;
 			oscillate = 1 + oscillate;
 
+			if(!waterParticles.isPlaying) waterParticles.Play();
 			if(playSound)
 			sprinklerSound.pitch = oscillate;
 
