@@ -466,11 +466,13 @@ public class TextingManager : MonoBehaviour
 				targetEuler = this._canvasTargetTransform.eulerAngles + targetEuler;
 				this.canvas.transform.localRotation = Quaternion.Slerp(this.canvas.transform.localRotation, Quaternion.Euler(targetEuler), 6f * Time.deltaTime);
 			}
-			// Runs even when _canvasTargetTransform is null, so an open window relies on
-			// StartConversation having been given a template position.
-			this._phonePosSpring.TargetValue = this._canvasTargetTransform.position;
-			this._phonePosSpring.Update();
-			this.canvas.transform.position = this._phonePosSpring.CurrentPos;
+			// Without a target transform the phone stays where it was placed.
+			if (this._canvasTargetTransform != null)
+			{
+				this._phonePosSpring.TargetValue = this._canvasTargetTransform.position;
+				this._phonePosSpring.Update();
+				this.canvas.transform.position = this._phonePosSpring.CurrentPos;
+			}
 			if (this._showingCloseButton && RM.bindings.playerActions.Cancel.WasPressed)
 			{
 				this.OnPressedCloseButton();
