@@ -197,6 +197,21 @@ public class TornadoTrafficFireTests
         Assert.False(tornado.destructableStageTwo[0].GetDestructed());
     }
 
+    [Fact]
+    public void AnInstantContainerReleasesItsPiecesWhenTheTornadoReachesIt()
+    {
+        Scene(() =>
+        {
+            TornadoLevel(18, TornadoDestructable.RampTime.Instant);
+            tornado.destructableStageOne[0].type = TornadoDestructable.DestructionType.Container;
+        });
+        TornadoDestructable barn = tornado.destructableStageOne[0];
+        CollectRotors();
+        string log = World.Log(() => { MoveHole(barn.transform.position); World.Frames(5); });
+        Assert.Contains("Barn Destructed!", log);
+        Assert.False(barn.destructedFallStates[0].GetRigidbody().isKinematic, "the container's piece is released");
+    }
+
     // ---- J28 Traffic ----
 
     static Scooter MakeScooter(Vector3 pos, GameObject payload)

@@ -318,7 +318,7 @@ public class TornadoDestructable : MonoBehaviour
 
         // Containers never use Infinite in practice here: with it the ratio is 0 and no piece is
         // released early.
-        float reactProgress = _currentReactTime / GetMyTime();
+        float reactProgress = GetMyTime() > 0 ? _currentReactTime / GetMyTime() : 1;
         if(triggered)
         {
             for(int i = 0; i < destructedFallStates.Count; i++)
