@@ -10,6 +10,7 @@ public class TornadoFX : MonoBehaviour
     public GameObject fxHolder;
     public Renderer[] ringRenderers;
     Material[] _ringMats;
+    Coroutine _effectsRoutine;
     public ParticleSystem particles;
     public float animateInTime = 3f;
     public float animateOutTime = 5f;
@@ -41,9 +42,10 @@ public class TornadoFX : MonoBehaviour
     {
         if (animate)
         {
-            // Overlapping calls are not cancelled, so rapid toggles can leave two routines
-            // fighting over _Amount.
-            StartCoroutine(SetEffectsRoutine(on));
+            // A running fade is stopped first, so only one routine drives _Amount at a time.
+            if (_effectsRoutine != null)
+                StopCoroutine(_effectsRoutine);
+            _effectsRoutine = StartCoroutine(SetEffectsRoutine(on));
         }
         else
         {
