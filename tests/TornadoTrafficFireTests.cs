@@ -331,6 +331,35 @@ public class TornadoTrafficFireTests
     }
 
     [Fact]
+    public void ALaneCarAtTheLaneStartAlsoRunsToTheEndAndTheRushEnds()
+    {
+        TrafficCarSimple car = null;
+        TrafficCarManager rush = null;
+        Scene(() =>
+        {
+            car = Prop("Car", new Vector3(-10, 0.5f, 0), null, false, 99).gameObject.AddComponent<TrafficCarSimple>();
+            car.laneSpline = new GameObject("Lane").AddComponent<Spline>();
+            car.laneSpline.interpolationMode = Spline.InterpolationMode.Linear;
+            car.laneSpline.AddSplineNode().transform.position = new Vector3(-10, 0, 0);
+            car.laneSpline.AddSplineNode().transform.position = new Vector3(10, 0, 0);
+            car._data = ScriptableObject.CreateInstance<TrafficCarData>();
+            car._data.splineSpeedCurve = AnimationCurve.Linear(0, 1, 1, 1);
+            car._data.baseSpeed = 1;
+            rush = new GameObject("Traffic").AddComponent<TrafficCarManager>();
+            rush.trafficCars = new[] { car };
+            rush.delay = 0.5f;
+        });
+        Assert.Equal(0, car.currentSplinePos);
+        rush.OnCollectHotAirBalloon();
+        World.Frames(30);
+        Assert.True(car.GetIsDriving());
+        World.Until(() => !car.GetIsDriving(), 400);
+        Assert.True(car.transform.position.x > 9.9f, "the car ran to the lane's end");
+        World.Frames(1);
+        Assert.False(AudioController.IsPlaying("mus_rapideyemovement"));
+    }
+
+    [Fact]
     public void CarsStopForTheOneAheadOrWhenTheHoleLeavesAndAScooterBacksOffAWall()
     {
         TrafficCarAI back = null, front = null;

@@ -110,9 +110,9 @@ public class TrafficCarSimple : MonoBehaviour
 
         while (currentSplinePos < 1f)
         {
-            // The ramp-up rate equals the starting parameter, so a car at 0.5 reaches full speed
-            // in about 2 s, while a car at 0 never picks up speed and never finishes.
-            accMod += Time.deltaTime * startSplinePos;
+            // The ramp-up rate equals the starting parameter, at least 0.1, so a car at 0.5 reaches
+            // full speed in about 2 s and a car at the lane's start in about 10 s.
+            accMod += Time.deltaTime * Mathf.Max(startSplinePos, 0.1f);
             accMod = Mathf.Clamp01(accMod);
 
             currentSplinePos += _data.splineSpeedCurve.Evaluate(currentSplinePos) * _data.baseSpeed * Time.deltaTime * accMod;
