@@ -134,6 +134,7 @@ public class TrafficHotAirBalloon : MonoBehaviour
                                 {
                                     grabPoints[i].OnGrab(grabbers[j]);
                                     _numGrabbersHanging++;
+                                    break;
                                 }
                             }
                         }
