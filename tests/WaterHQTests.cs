@@ -728,6 +728,22 @@ public class WaterHQTests
     }
 
     [Fact]
+    public void HQ_ADelayedHoleTriggerFiresBothAnEnterAndAnExitWithinItsDelay()
+    {
+        World.Reset();
+        int entered = 0, exited = 0;
+        TriggerEvent pad = HoleTrigger("Switch", () => entered++, null, () => exited++);
+        pad.invokeDelay = 0.2f;
+        Collider hole = Trigger(Go("Hole Top"));
+        World.Frames(1);
+        pad.SendMessage("OnTriggerEnter", hole);
+        World.Frames(3);
+        pad.SendMessage("OnTriggerExit", hole);
+        World.Frames(30);
+        Assert.Equal(new[] { 1, 1 }, new[] { entered, exited });
+    }
+
+    [Fact]
     public void Claw_AWrongCodeKeepsTheVaultShutAndTheCodeRestartsOnItsFirstButton()
     {
         Level();

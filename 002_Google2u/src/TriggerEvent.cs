@@ -17,10 +17,11 @@ public class TriggerEvent : MonoBehaviour
     public UnityEvent _onTriggerExit;
 
     /// <summary>
-    /// One flag is shared by all pending delays, so when any delayed call finishes, the others stop
-    /// waiting and never fire.
+    /// One flag is shared by all pending delays; it is cleared only when the last pending delayed call finishes.
     /// </summary>
     bool _delayingInvoke;
+
+    int _pendingInvokes;
 
     private void OnTriggerEnter()
     {
@@ -70,6 +71,7 @@ public class TriggerEvent : MonoBehaviour
             yield break;
         }
 
+        _pendingInvokes++;
         _delayingInvoke = true;
         float timer = delay;
         while (timer > 0)
@@ -88,6 +90,11 @@ public class TriggerEvent : MonoBehaviour
             e.Invoke();
         }
 
-        _delayingInvoke = false;
+        _pendingInvokes--;
+        if (_pendingInvokes <= 0)
+        {
+            _pendingInvokes = 0;
+            _delayingInvoke = false;
+        }
     }
 }
