@@ -338,6 +338,9 @@ public class Utils : MonoBehaviour {
 
     public static void ExplodeRigidbodies(Vector3 origin, Rigidbody[] objects, float explosionForce, bool destroyJoints) {
         for (int i = 0; i < objects.Length; ++i) {
+            if (objects[i] == null) {
+                continue;
+            }
             if (destroyJoints) {
                 Joint joint = objects[i].GetComponent<Joint>();
                 // Destroy takes effect at the end of the frame, and only the first Joint on the
@@ -491,7 +494,6 @@ public class Utils : MonoBehaviour {
     }
 
     public static bool GetRandomBool() {
-        var rnd = new System.Random();
-        return (rnd.NextDouble() > 0.5);
+        return (Random.value > 0.5f);
     }
 }
