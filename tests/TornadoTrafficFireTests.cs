@@ -197,6 +197,21 @@ public class TornadoTrafficFireTests
         Assert.False(tornado.destructableStageTwo[0].GetDestructed());
     }
 
+    [Fact]
+    public void AnInstantContainerReleasesItsPiecesWhenTheTornadoReachesIt()
+    {
+        Scene(() =>
+        {
+            TornadoLevel(18, TornadoDestructable.RampTime.Instant);
+            tornado.destructableStageOne[0].type = TornadoDestructable.DestructionType.Container;
+        });
+        TornadoDestructable barn = tornado.destructableStageOne[0];
+        CollectRotors();
+        string log = World.Log(() => { MoveHole(barn.transform.position); World.Frames(5); });
+        Assert.Contains("Barn Destructed!", log);
+        Assert.False(barn.destructedFallStates[0].GetRigidbody().isKinematic, "the container's piece is released");
+    }
+
     // ---- J28 Traffic ----
 
     static Scooter MakeScooter(Vector3 pos, GameObject payload)
@@ -313,6 +328,35 @@ public class TornadoTrafficFireTests
         World.Frames(20);
         Assert.Equal(3, Object.FindObjectsOfType<Rigidbody>().Count(r => r.name == "Donut(Clone)" && r.velocity.magnitude >= 2));
         Assert.True(Rb(truck.heroDonut).velocity.magnitude >= 2, "the hero donut goes last");
+    }
+
+    [Fact]
+    public void ALaneCarAtTheLaneStartAlsoRunsToTheEndAndTheRushEnds()
+    {
+        TrafficCarSimple car = null;
+        TrafficCarManager rush = null;
+        Scene(() =>
+        {
+            car = Prop("Car", new Vector3(-10, 0.5f, 0), null, false, 99).gameObject.AddComponent<TrafficCarSimple>();
+            car.laneSpline = new GameObject("Lane").AddComponent<Spline>();
+            car.laneSpline.interpolationMode = Spline.InterpolationMode.Linear;
+            car.laneSpline.AddSplineNode().transform.position = new Vector3(-10, 0, 0);
+            car.laneSpline.AddSplineNode().transform.position = new Vector3(10, 0, 0);
+            car._data = ScriptableObject.CreateInstance<TrafficCarData>();
+            car._data.splineSpeedCurve = AnimationCurve.Linear(0, 1, 1, 1);
+            car._data.baseSpeed = 1;
+            rush = new GameObject("Traffic").AddComponent<TrafficCarManager>();
+            rush.trafficCars = new[] { car };
+            rush.delay = 0.5f;
+        });
+        Assert.Equal(0, car.currentSplinePos);
+        rush.OnCollectHotAirBalloon();
+        World.Frames(30);
+        Assert.True(car.GetIsDriving());
+        World.Until(() => !car.GetIsDriving(), 400);
+        Assert.True(car.transform.position.x > 9.9f, "the car ran to the lane's end");
+        World.Frames(1);
+        Assert.False(AudioController.IsPlaying("mus_rapideyemovement"));
     }
 
     [Fact]

@@ -528,6 +528,13 @@ public class WaterHQTests
         Assert.False(door.activeSelf);
         Assert.True(door.transform.position.y < -1.5f);
         Assert.False(AudioController.IsPlaying("HQ Alarm"));
+        // A later rocket that hits bare scenery (no Rigidbody) explodes there as well.
+        lab.fireworkDispenser.CreateFirework();
+        RocketProjectile stray = lab.fireworkDispenser.lastFirework.GetComponent<RocketProjectile>();
+        World.Frames(1);
+        stray.SendMessage("OnTriggerEnter", Go("Lab Wall").AddComponent<BoxCollider>());
+        World.Frames(1);
+        Assert.False(stray.GetComponent<Renderer>().enabled);
 
         // A sprinkler puddle fills the hole; the water carries the lab's electricity into the rotator.
         RM.holeTriggerTop.SendMessage("OnTriggerEnter", puddle.GetComponent<Collider>());
@@ -718,6 +725,22 @@ public class WaterHQTests
         Assert.True(AudioController.IsPlaying("Static"));
         string level = UnitySceneManager.GetActiveScene().name;
         World.Until(() => UnitySceneManager.GetActiveScene().name != level, 600);
+    }
+
+    [Fact]
+    public void HQ_ADelayedHoleTriggerFiresBothAnEnterAndAnExitWithinItsDelay()
+    {
+        World.Reset();
+        int entered = 0, exited = 0;
+        TriggerEvent pad = HoleTrigger("Switch", () => entered++, null, () => exited++);
+        pad.invokeDelay = 0.2f;
+        Collider hole = Trigger(Go("Hole Top"));
+        World.Frames(1);
+        pad.SendMessage("OnTriggerEnter", hole);
+        World.Frames(3);
+        pad.SendMessage("OnTriggerExit", hole);
+        World.Frames(30);
+        Assert.Equal(new[] { 1, 1 }, new[] { entered, exited });
     }
 
     [Fact]
