@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using UnitySceneManager = UnityEngine.SceneManagement.SceneManager;
 
-/// <summary>Issue 11: the boss fight (J25), drones, the drone controls, hacking and the polaroid camera (J26).</summary>
+/// <summary>The boss fight, drones, the drone controls, hacking and the polaroid camera.</summary>
 public class BossTests
 {
     // ---- the level, built as the boss level holds it ----
@@ -203,7 +203,7 @@ public class BossTests
     }
 
     [Fact]
-    public void J25_BossFight_RunsItsStatesFromIntroToAFlawlessExplosion()
+    public void BossFight_RunsItsStatesFromIntroToAFlawlessExplosion()
     {
         World.Reset();
         BossFight fight = Arena(f => f.bossMaxHealth = 40);
@@ -242,7 +242,7 @@ public class BossTests
     }
 
     [Fact]
-    public void J25_BossFight_With100HealthAnd3HaywireBombs_ThreeHaywireHitsExplodeTheBoss()
+    public void BossFight_With100HealthAnd3HaywireBombs_ThreeHaywireHitsExplodeTheBoss()
     {
         World.Reset();
         BossFight fight = Arena(f => f.bossMaxHealth = 100);
@@ -291,7 +291,7 @@ public class BossTests
     }
 
     [Fact]
-    public void J25_BossFight_OnTheStart_TheFirstGameOverPlaysItsDelivery_ALaterOneResetsTheLevel()
+    public void BossFight_OnTheStart_TheFirstGameOverPlaysItsDelivery_ALaterOneResetsTheLevel()
     {
         World.Reset();
         UnityEngine.SceneManagement.SceneManager.LoadScene(Boot.IntroScene);
@@ -408,7 +408,7 @@ public class BossTests
     }
 
     [Fact]
-    public void J26_BigDrone_ComesAfterThreeCopGrabs_CyclesItsHookGun_AndPolaroidsStunAndDownIt()
+    public void BigDrone_ComesAfterThreeCopGrabs_CyclesItsHookGun_AndPolaroidsStunAndDownIt()
     {
         World.Reset();
         Level();
@@ -504,7 +504,7 @@ public class BossTests
     }
 
     [Fact]
-    public void J26_DroneControls_DriveTheDirectDroneFromTheKeysAndTheHudButtons()
+    public void DroneControls_DriveTheDirectDroneFromTheKeysAndTheHudButtons()
     {
         World.Reset();
         Level();
@@ -535,7 +535,7 @@ public class BossTests
     }
 
     [Fact]
-    public void J26_Hacking_ButtonHackRunsOneHack_AndAHackableNeedsAllItsAttempts()
+    public void Hacking_ButtonHackRunsOneHack_AndAHackableNeedsAllItsAttempts()
     {
         World.Reset();
         Level();

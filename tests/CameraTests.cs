@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using MoveType = ButtonToCam.CamMoveType;
 
-/// <summary>Issue 6: camera views, pressing things in the world, the cursor and dragging.</summary>
+/// <summary>Camera views, pressing things in the world, the cursor and dragging.</summary>
 public class CameraTests
 {
     static Transform holder;

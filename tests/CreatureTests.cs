@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using Xunit;
 
-/// <summary>Issue 10: creatures (AIBehavior and the parts that rest on it).</summary>
+/// <summary>Creatures (AIBehavior and the parts that rest on it).</summary>
 public class CreatureTests
 {
     static GameObject Box(string name, Vector3 pos, float size = 1f, string tag = "Untagged")

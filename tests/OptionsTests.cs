@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using UnitySceneManager = UnityEngine.SceneManagement.SceneManager;
 
-/// <summary>Issue 7: title screen, options, popups, languages and credits.</summary>
+/// <summary>Title screen, options, popups, languages and credits.</summary>
 public class OptionsTests
 {
     static string Active { get { return UnitySceneManager.GetActiveScene().name; } }

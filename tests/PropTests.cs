@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using Xunit;
 
-/// <summary>Issue 15: breakables, launchers and pools, lighting and visual motion, level collision and physics helpers.</summary>
+/// <summary>Breakables, launchers and pools, lighting and visual motion, level collision and physics helpers.</summary>
 public class PropTests
 {
     static GameObject Body(string name, Vector3 pos, Transform parent = null)

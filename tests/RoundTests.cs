@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using UnitySceneManager = UnityEngine.SceneManagement.SceneManager;
 
-/// <summary>Issue 5: the round and the hole (the start's level scenes, Boot.Round.cs).</summary>
+/// <summary>The round and the hole (the start's level scenes, Boot.Round.cs).</summary>
 public class RoundTests
 {
     /// <summary>A delivery's level, opened directly as Unity plays the open scene, its location banner pressed,

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using UnitySceneManager = UnityEngine.SceneManagement.SceneManager;
 
-/// <summary>Issue 8: level select, results, store, collection, achievements and the HUD (Boot.Screens.cs).</summary>
+/// <summary>Level select, results, store, collection, achievements and the HUD (Boot.Screens.cs).</summary>
 public class ScreensTests
 {
     /// <summary>A fresh world whose save holds the given progress (deliveries completed, game complete).</summary>

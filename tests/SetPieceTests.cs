@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 14: the level set pieces (chickens, the dark house, balloons, golf and the rest).</summary>
+/// <summary>The level set pieces (chickens, the dark house, balloons, golf and the rest).</summary>
 public class SetPieceTests
 {
     static GameObject Go(string name, Transform parent = null, Vector3 pos = default)
@@ -56,7 +56,7 @@ public class SetPieceTests
 
     static void MoveHole(Vector3 p) { RM.holeMovement.TeleportTo(p); RM.holePos = p; }
 
-    // ---- J32: the chicken goes into the barn and the eggs come out ----
+    // ---- the chicken goes into the barn and the eggs come out ----
 
     [Fact]
     public void ChickenBarn_TakesTheChickenAndLaunchesPooledEggs()
@@ -114,7 +114,7 @@ public class SetPieceTests
         Assert.Single(eggs, e => !e.detailObject);
     }
 
-    // ---- J33: the dark house ----
+    // ---- the dark house ----
 
     class DarkHouse { public Flashlight light; public DarknessCat cat; public DrawBlinds blinds; public FridgeBehavior fridge; }
 
@@ -244,7 +244,7 @@ public class SetPieceTests
         Assert.Equal("battery", h.light.battery.tag);
     }
 
-    // ---- J34: the other levels ----
+    // ---- the other levels ----
 
     [Fact]
     public void Balloon_HeatedByTheFieryHoleBreaksItsPanelsAndFliesOffAlongItsSpline()

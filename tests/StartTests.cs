@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using UnitySceneManager = UnityEngine.SceneManagement.SceneManager;
 
-/// <summary>Issue 3: the start, save data and scene flow.</summary>
+/// <summary>The start, save data and scene flow.</summary>
 public class StartTests
 {
     static void Boot()

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using UnitySceneManager = UnityEngine.SceneManagement.SceneManager;
 
-/// <summary>Issue 9: dialog, phone texting, cutscenes, music and sound (Boot.Story.cs).</summary>
+/// <summary>Dialog, phone texting, cutscenes, music and sound (Boot.Story.cs).</summary>
 public class StoryTests
 {
     /// <summary>A delivery's level, opened as Unity plays the open scene, its banner pressed, played until the hole

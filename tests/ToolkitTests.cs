@@ -53,7 +53,7 @@ public class ToolkitTests
         return source;
     }
 
-    // ---- J4: triggers run their actions ----
+    // ---- triggers run their actions ----
 
     [Fact]
     public void VelocityTrigger_ReachingRange_SendsMessageAndExplosionPushesNearbyBody()
@@ -345,7 +345,7 @@ public class ToolkitTests
         Assert.Equal(v, crate.velocity);
     }
 
-    // ---- J5: rigidbody helpers ----
+    // ---- rigidbody helpers ----
 
     [Fact]
     public void LimitVelocity_ClampsFastBody_OrEasesOffPartOfTheExcess()

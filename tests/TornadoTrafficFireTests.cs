@@ -6,7 +6,7 @@ using Xunit;
 using Object = UnityEngine.Object;
 using UnitySceneManager = UnityEngine.SceneManagement.SceneManager;
 
-/// <summary>Issue 12: the tornado, traffic, fire and fireworks levels.</summary>
+/// <summary>The tornado, traffic, fire and fireworks levels.</summary>
 public class TornadoTrafficFireTests
 {
     /// <summary>The first delivery's level played until the hole is open (the round's own start), then the set
@@ -15,7 +15,7 @@ public class TornadoTrafficFireTests
     static void Scene(Action build, bool inLevel = true)
     {
         World.Reset();
-        EngineHost.RegisterScene("issue12", build);
+        EngineHost.RegisterScene("setpieces", build);
         if (inLevel)
         {
             UnitySceneManager.LoadScene(Boot.DeliveryScenes[0]);
@@ -23,7 +23,7 @@ public class TornadoTrafficFireTests
             RM.calendar.calendarButton.Do();
             World.Until(() => RM.levelSettings.GetIsPlaying() && !RM.cameraManager.GetMoving(), 300);
         }
-        UnitySceneManager.LoadScene("issue12", inLevel ? UnityEngine.SceneManagement.LoadSceneMode.Additive : UnityEngine.SceneManagement.LoadSceneMode.Single);
+        UnitySceneManager.LoadScene("setpieces", inLevel ? UnityEngine.SceneManagement.LoadSceneMode.Additive : UnityEngine.SceneManagement.LoadSceneMode.Single);
         World.Frames(1);
     }
 
@@ -70,7 +70,7 @@ public class TornadoTrafficFireTests
         return f;
     }
 
-    // ---- J27 Tornado ----
+    // ---- Tornado ----
 
     static Tornado tornado;
     static int completed;
@@ -212,7 +212,7 @@ public class TornadoTrafficFireTests
         Assert.False(barn.destructedFallStates[0].GetRigidbody().isKinematic, "the container's piece is released");
     }
 
-    // ---- J28 Traffic ----
+    // ---- Traffic ----
 
     static Scooter MakeScooter(Vector3 pos, GameObject payload)
     {
@@ -398,7 +398,7 @@ public class TornadoTrafficFireTests
         Assert.Equal(coasting, vanBody.velocity);
     }
 
-    // ---- J29 Fire and fireworks ----
+    // ---- Fire and fireworks ----
 
     /// <summary>The flare the hole throws up: it reaches what stands over the hole on the "Fall" layer.</summary>
     static FireFlare Flare()

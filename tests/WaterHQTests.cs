@@ -6,7 +6,7 @@ using Xunit;
 using Btn = ClawMachineManager.ButtonType;
 using UnitySceneManager = UnityEngine.SceneManagement.SceneManager;
 
-/// <summary>Issue 13: the hole's water and the levels built on it (J30), the HQ level's puzzles (J31).</summary>
+/// <summary>The hole's water and the levels built on it, the HQ level's puzzles.</summary>
 public class WaterHQTests
 {
     static GameObject Go(string name, Transform parent = null, float x = 0, float y = 0, float z = 0)
