@@ -16,10 +16,9 @@ public static partial class Boot
     {
         foreach (string label in CameraLabels)
         {
-            string name = label;
-            EngineHost.RegisterResource(name, () => CameraLabel(name));
+            EngineHost.RegisterResource(label, () => CameraLabel(label));
         }
-        // InputDrag's own plane, kept hidden under it (the level's drag planes catch the pointer).
+        // InputDrag's own plane, shown while a drag lasts (a placeholder with no collider: the level's drag planes catch the pointer).
         EngineHost.RegisterResource("DragPlane", () => EngineHost.CreatePrefab("DragPlane"));
         EngineHost.RegisterResource("Materials/Collision", () => new Material(Shader.Find("Standard")));
     }

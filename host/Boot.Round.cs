@@ -29,8 +29,7 @@ public static partial class Boot
         });
         foreach (string p in new[] { "Heart Particles 3d", "Heart Emit Particles 3d", "Dirt Particles", "Smoke Particles", "Feather Particles" })
         {
-            string name = p;
-            EngineHost.RegisterResource("Particles/" + name, () => Prefab<ParticleSystem>(name).gameObject);
+            EngineHost.RegisterResource("Particles/" + p, () => Prefab<ParticleSystem>(p).gameObject);
         }
         EngineHost.RegisterResource("Particles/Smoke Trail", () =>
         {
