@@ -66,7 +66,7 @@ public class Calendar : MonoBehaviour
     private Vector3 _undergroundLineTargetScale;
 
     /// <summary>
-    /// These constants are not read anywhere here. The speeds actually used are the literals 0.5
+    /// These constants are the speeds used for the underground line: 0.5
     /// (open) and 12 (close).
     /// </summary>
     private const float U_SCALE_ON = 0.5f;
@@ -219,20 +219,20 @@ public class Calendar : MonoBehaviour
     /// </summary>
     private void UpdateAppBatteryLevel()
     {
-        var num = this.randomBatteryLevel;
+        var batteryLevel = this.randomBatteryLevel;
         try
         {
             if (SystemInfo.batteryStatus != BatteryStatus.Unknown)
             {
-                num = SystemInfo.batteryLevel;
+                batteryLevel = SystemInfo.batteryLevel;
             }
         }
         catch (Exception)
         {
-            num = this.randomBatteryLevel;
+            batteryLevel = this.randomBatteryLevel;
         }
 
-        this.SetBatteryLevel(num > 0f ? num : this.randomBatteryLevel);
+        this.SetBatteryLevel(batteryLevel > 0f ? batteryLevel : this.randomBatteryLevel);
     }
 
     private void SetBatteryLevel(float t)
@@ -292,7 +292,7 @@ public class Calendar : MonoBehaviour
                 // toggle the texts out of order.
                 if (this._undergroundRoutine != null) this.StopCoroutine(this._undergroundRoutine);
                 this._undergroundRoutine = this.StartCoroutine(this.UndergroundRoutine());
-                this._undergroundScaleSpeed = 0.5f;
+                this._undergroundScaleSpeed = U_SCALE_ON;
                 this._undergroundLineTargetScale = this._undergroundLineStartScale;
                 // The line starts with zero width and grows back to its captured scale at the slow
                 // open speed.
@@ -362,22 +362,22 @@ public class Calendar : MonoBehaviour
     /// </summary>
     public string GetAppControlInfoString()
     {
-        var text = string.Empty;
-        var text2 = "[MISSING PLATFORM TEXT]";
+        var combinedText = string.Empty;
+        var platformText = "[MISSING PLATFORM TEXT]";
         if (ApplicationUtil.platform == RuntimePlatform.IPhonePlayer ||
             ApplicationUtil.platform == RuntimePlatform.Android)
         {
             if (this.GetIsUsingReverseGrammaticalLanguage())
-                text = Utils.GetLoc("Menus/TUTORIAL_DEPLOYHOLE_COMBINED_TOUCH");
+                combinedText = Utils.GetLoc("Menus/TUTORIAL_DEPLOYHOLE_COMBINED_TOUCH");
             else
-                text2 = Utils.GetLoc("Menus/TUTORIAL_CATAPULT_TOUCH");
+                platformText = Utils.GetLoc("Menus/TUTORIAL_CATAPULT_TOUCH");
         }
         else if (ApplicationUtil.platform == RuntimePlatform.PS4)
         {
             if (this.GetIsUsingReverseGrammaticalLanguage())
-                text = Utils.GetLoc("Menus/TUTORIAL_DEPLOYHOLE_COMBINED_GAMEPAD");
+                combinedText = Utils.GetLoc("Menus/TUTORIAL_DEPLOYHOLE_COMBINED_GAMEPAD");
             else
-                text2 = Utils.GetLoc("Menus/TUTORIAL_CATAPULT_GAMEPAD") + " " + Utils.GetLoc("Menus/CONTROLS_X");
+                platformText = Utils.GetLoc("Menus/TUTORIAL_CATAPULT_GAMEPAD") + " " + Utils.GetLoc("Menus/CONTROLS_X");
         }
         else if (ApplicationUtil.platform == RuntimePlatform.WindowsPlayer ||
                  ApplicationUtil.platform == RuntimePlatform.OSXPlayer ||
@@ -388,14 +388,14 @@ public class Calendar : MonoBehaviour
             if (RM.raycast.GetScheme() == HolePositionRaycast.ControlScheme.Gamepad)
             {
                 if (this.GetIsUsingReverseGrammaticalLanguage())
-                    text = Utils.GetLoc("Menus/TUTORIAL_DEPLOYHOLE_COMBINED_GAMEPAD");
+                    combinedText = Utils.GetLoc("Menus/TUTORIAL_DEPLOYHOLE_COMBINED_GAMEPAD");
                 else
-                    text2 = Utils.GetLoc("Menus/TUTORIAL_CATAPULT_GAMEPAD") + " " + Utils.GetLoc("Menus/CONTROLS_A");
+                    platformText = Utils.GetLoc("Menus/TUTORIAL_CATAPULT_GAMEPAD") + " " + Utils.GetLoc("Menus/CONTROLS_A");
             }
             else if (this.GetIsUsingReverseGrammaticalLanguage())
-                text = Utils.GetLoc("Menus/TUTORIAL_DEPLOYHOLD_COMBINED_PC");
+                combinedText = Utils.GetLoc("Menus/TUTORIAL_DEPLOYHOLD_COMBINED_PC");
             else
-                text2 = Utils.GetLoc("Menus/TUTORIAL_CATAPULT_PC");
+                platformText = Utils.GetLoc("Menus/TUTORIAL_CATAPULT_PC");
         }
         else if (ApplicationUtil.platform == RuntimePlatform.Switch)
         {
@@ -403,11 +403,11 @@ public class Calendar : MonoBehaviour
             {
                 Debug.LogError(
                     "This needs a localization that matches the Switch control scheme!!! Right now the PS4 scheme is baked into the string!");
-                text = Utils.GetLoc("Menus/TUTORIAL_DEPLOYHOLE_COMBINED_GAMEPAD");
+                combinedText = Utils.GetLoc("Menus/TUTORIAL_DEPLOYHOLE_COMBINED_GAMEPAD");
             }
             else
             {
-                text2 = Utils.GetLoc("Menus/TUTORIAL_CATAPULT_GAMEPAD") + " " + Utils.GetLoc("Menus/CONTROLS_A");
+                platformText = Utils.GetLoc("Menus/TUTORIAL_CATAPULT_GAMEPAD") + " " + Utils.GetLoc("Menus/CONTROLS_A");
             }
         }
         else if (ApplicationUtil.platform == RuntimePlatform.XboxOne)
@@ -416,18 +416,18 @@ public class Calendar : MonoBehaviour
             {
                 Debug.LogError(
                     "This needs a localization that matches the Switch control scheme!!! Right now the PS4 scheme is baked into the string!");
-                text = Utils.GetLoc("Menus/TUTORIAL_DEPLOYHOLE_COMBINED_GAMEPAD");
+                combinedText = Utils.GetLoc("Menus/TUTORIAL_DEPLOYHOLE_COMBINED_GAMEPAD");
             }
             else
             {
-                text2 = Utils.GetLoc("Menus/TUTORIAL_CATAPULT_GAMEPAD") + " " + Utils.GetLoc("Menus/CONTROLS_A");
+                platformText = Utils.GetLoc("Menus/TUTORIAL_CATAPULT_GAMEPAD") + " " + Utils.GetLoc("Menus/CONTROLS_A");
             }
         }
 
-        if (text != string.Empty)
-            return text;
+        if (combinedText != string.Empty)
+            return combinedText;
 
-        return text2 + " " + Utils.GetLoc("Menus/TUTORIAL_DEPLOYHOLE");
+        return platformText + " " + Utils.GetLoc("Menus/TUTORIAL_DEPLOYHOLE");
     }
 
     /// <summary>
@@ -469,7 +469,7 @@ public class Calendar : MonoBehaviour
                 this.StopCoroutine(this._undergroundRoutine);
             }
 
-            this._undergroundScaleSpeed = 12f;
+            this._undergroundScaleSpeed = U_SCALE_OFF;
             this._undergroundLineTargetScale = new Vector3(0f, this._undergroundLineStartScale.y, 0f);
             if (force)
             {
