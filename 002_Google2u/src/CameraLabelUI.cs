@@ -101,18 +101,18 @@ public class CameraLabelUI : MonoBehaviour
         if (!this.dontUseWorldSpace)
         {
             this.labelWorldPos = transform;
-            var text = "CameraLabelTextButton";
-            if (this.type == LabelType.Circle) text = "CameraLabelCircleButton";
-            else if (this.type == LabelType.Triangle) text = "CameraLabelTriangleButton";
-            else if (this.type == LabelType.Hold) text = "CameraLabelCircleButton";
-            else if (this.type == LabelType.Message) text = "CameraLabelMessageButton";
-            else if (this.type == LabelType.Deliver) text = "CameraLabelDeliveryButton";
-            this.label = Utils.CreateObjectFromResources(text, text + "_" + this.labelText);
+            var prefabName = "CameraLabelTextButton";
+            if (this.type == LabelType.Circle) prefabName = "CameraLabelCircleButton";
+            else if (this.type == LabelType.Triangle) prefabName = "CameraLabelTriangleButton";
+            else if (this.type == LabelType.Hold) prefabName = "CameraLabelCircleButton";
+            else if (this.type == LabelType.Message) prefabName = "CameraLabelMessageButton";
+            else if (this.type == LabelType.Deliver) prefabName = "CameraLabelDeliveryButton";
+            this.label = Utils.CreateObjectFromResources(prefabName, prefabName + "_" + this.labelText);
             // There must be an object named "HUDCamera" in the scene. A depth of 41 keeps the
             // label in front of that camera.
             this.label.transform.SetParent(GameObject.Find("HUDCamera").transform);
             var localPosition = this.label.transform.localPosition;
-            localPosition.z = 41f;
+            localPosition.z = labelZ;
             this.label.transform.localPosition = localPosition;
         }
         else
@@ -269,14 +269,14 @@ public class CameraLabelUI : MonoBehaviour
         {
             // The world position is mapped to HUD local units. For example, a viewport x of 0.75
             // with an orthographic size of 5 and an aspect of 1.6 gives x = 0.25 * 10 * 1.6 = 4.
-            var vector = RM.mainCamera.WorldToViewportPoint(this.labelWorldPos.position);
-            vector.x -= 0.5f;
-            vector.y -= 0.5f;
-            var num = RM.hudCamera.orthographicSize * 2f;
-            vector.y *= num;
-            vector.x *= num * RM.hudCamera.aspect;
-            vector.z = 41f;
-            this.label.transform.localPosition = vector;
+            var labelPos = RM.mainCamera.WorldToViewportPoint(this.labelWorldPos.position);
+            labelPos.x -= 0.5f;
+            labelPos.y -= 0.5f;
+            var hudHeight = RM.hudCamera.orthographicSize * 2f;
+            labelPos.y *= hudHeight;
+            labelPos.x *= hudHeight * RM.hudCamera.aspect;
+            labelPos.z = labelZ;
+            this.label.transform.localPosition = labelPos;
         }
     }
 
