@@ -118,15 +118,15 @@ public class TextingManager : MonoBehaviour
 		}
 		this.SetPhoneColor(rightActor.color);
 		this.miraGroupTemplate.GetComponentInChildren<Image>().color = rightActor.color;
-		Image[] array = this.miraPortraits;
-		for (int i = 0; i < array.Length; i++)
+		Image[] portraits = this.miraPortraits;
+		for (int i = 0; i < portraits.Length; i++)
 		{
-			array[i].sprite = rightActor.textingPortrait;
+			portraits[i].sprite = rightActor.textingPortrait;
 		}
-		array = this.otherPortraits;
-		for (int j = 0; j < array.Length; j++)
+		portraits = this.otherPortraits;
+		for (int j = 0; j < portraits.Length; j++)
 		{
-			array[j].sprite = leftActor.textingPortrait;
+			portraits[j].sprite = leftActor.textingPortrait;
 		}
 		if (this._top.gameObject.activeSelf)
 		{
@@ -203,7 +203,7 @@ public class TextingManager : MonoBehaviour
 		AudioController.Play("Vibrate");
 		// Kicks the position spring away from rest; the spring's low damping makes the phone
 		// wobble back.
-		Vector3 vibrateOffset = UnityEngine.Random.onUnitSphere * 0.033f;
+		Vector3 vibrateOffset = UnityEngine.Random.onUnitSphere * VIBRATE_AMOUNT;
 		this._phonePosSpring.CurrentPos += vibrateOffset;
 	}
 
@@ -461,10 +461,10 @@ public class TextingManager : MonoBehaviour
 				Vector3 cursorOffset = Vector3.ClampMagnitude(RM.raycast.GetNormalizedCursorPosition(), 1f) - new Vector3(0.5f, 0.5f, 0f);
 				cursorOffset.x = TorvaBexEasing.EaseInOutQuad(-0.5f, 0.5f, Mathf.InverseLerp(-0.5f, 0.5f, cursorOffset.x));
 				cursorOffset.y = TorvaBexEasing.EaseInOutQuad(-0.5f, 0.5f, Mathf.InverseLerp(-0.5f, 0.5f, cursorOffset.y));
-				cursorOffset *= 4f;
+				cursorOffset *= MOUSE_ROTATE_AMOUNT;
 				Vector3 targetEuler = new Vector3(-cursorOffset.y, cursorOffset.x, cursorOffset.z);
 				targetEuler = this._canvasTargetTransform.eulerAngles + targetEuler;
-				this.canvas.transform.localRotation = Quaternion.Slerp(this.canvas.transform.localRotation, Quaternion.Euler(targetEuler), 6f * Time.deltaTime);
+				this.canvas.transform.localRotation = Quaternion.Slerp(this.canvas.transform.localRotation, Quaternion.Euler(targetEuler), MOUSE_ROTATE_EASE * Time.deltaTime);
 			}
 			// Without a target transform the phone stays where it was placed.
 			if (this._canvasTargetTransform != null)
