@@ -80,15 +80,15 @@ public class HookGun : MonoBehaviour
 		float timer = 0f;
 		Vector3 hookStartPos = hook.transform.position;
 		Quaternion hookStartRot = hook.transform.rotation;
-		while (timer <= 0.35f)
+		while (timer <= HOOK_RESET_TIME)
 		{
-			float t = TorvaBexEasing.EaseOutExpo(0f, 1f, timer / 0.35f);
+			float t = TorvaBexEasing.EaseOutExpo(0f, 1f, timer / HOOK_RESET_TIME);
 			hook.transform.position = Vector3.Lerp(hookStartPos, hookAttachPosition.position, t);
 			hook.transform.rotation = Quaternion.Slerp(hookStartRot, hookAttachPosition.rotation, t);
 			yield return 0f;
 			timer += Time.deltaTime;
 		}
-		AudioController.Play("Tick");
+		AudioController.Play(HOOK_RESET_SOUND);
 		hook.transform.position = hookAttachPosition.position;
 		hook.transform.rotation = hookAttachPosition.rotation;
 		hook.Unfreeze();
@@ -106,16 +106,16 @@ public class HookGun : MonoBehaviour
 	private IEnumerator Shoot_Enter()
 	{
 		// Launch velocity is computed before the weld is removed, to reach the target in 0.4 s.
-		Vector3 force = Utils.CalculateForceToPosition(hook.transform.position, currentShotTarget.position, 0.4f);
+		Vector3 force = Utils.CalculateForceToPosition(hook.transform.position, currentShotTarget.position, SHOOT_FLYTIME);
 		Object.Destroy(hookJoint);
 		hook.transform.LookAt(currentShotTarget);
 		// Rope length equals the current distance, so the spring only pulls once the hook
 		// overshoots.
-		spring.maxDistance = Vector3.Distance(base.transform.position, currentShotTarget.position) * 1f;
+		spring.maxDistance = Vector3.Distance(base.transform.position, currentShotTarget.position) * MAXDIST_MODIFIER;
 		shotParticles.Play();
-		AudioController.Play("Metal Break");
+		AudioController.Play(SHOOT_SOUND);
 		hook.GetRigidbody().AddForce(force, ForceMode.VelocityChange);
-		yield return new WaitForSeconds(2f);
+		yield return new WaitForSeconds(SHOOT_DELAY_AFTER);
 		fsm.ChangeState(States.Reel);
 	}
 
@@ -124,9 +124,9 @@ public class HookGun : MonoBehaviour
 		float timer = 0f;
 		float startMaxDist = spring.maxDistance;
 		// Reel ends at 4 s or when the hook is within 1.75 of the barrel, whichever comes first.
-		while (timer <= 4f && Vector3.Distance(hookAttachPosition.position, hook.transform.position) > 1.75f)
+		while (timer <= REEL_TIME && Vector3.Distance(hookAttachPosition.position, hook.transform.position) > REEL_END_DISTANCE)
 		{
-			spring.maxDistance = Mathf.Lerp(startMaxDist, 0f, timer / 4f);
+			spring.maxDistance = Mathf.Lerp(startMaxDist, 0f, timer / REEL_TIME);
 			yield return 0f;
 			timer += Time.deltaTime;
 		}
