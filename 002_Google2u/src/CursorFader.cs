@@ -40,7 +40,7 @@ public class CursorFader : MonoBehaviour
             this._idleTimer = 0f;
         }
 
-        if (this._idleTimer <= 3.3f || Time.timeScale <= 0.01f)
+        if (this._idleTimer <= IDLE_TIME_BEFORE_FADE || Time.timeScale <= 0.01f)
         {
             this._alphaSpring.TargetValue = 1f;
         }
@@ -60,7 +60,7 @@ public class CursorFader : MonoBehaviour
         for (var i = 0; i < this._mats.Length; i++)
         {
             // A spring value of 0 maps to an alpha of 0.15, so the cursor never fully disappears.
-            this._mats[i].SetFloat(this._alphaID, Mathf.Lerp(0.15f, 1f, a));
+            this._mats[i].SetFloat(this._alphaID, Mathf.Lerp(ALPHA_MIN, 1f, a));
         }
     }
 }
