@@ -147,10 +147,10 @@ public class OS1ScreenFade : MonoBehaviour
 		textTransitionText.text = textTransitionPrefix + textContent;
 		textTransitionText.Rebuild();
 		// The card shows up to 4 seconds; the skip button appears only after 2 seconds.
-		while (timer <= 4f && !_skipText)
+		while (timer <= TEXT_TRANSITION_LENGTH && !_skipText)
 		{
 			timer += 1f * Time.deltaTime;
-			if (timer > 2f)
+			if (timer > TEXT_TRANSITION_MINIMUM_SKIP_LENGTH)
 			{
 				textTransitionButton.gameObject.SetActive(value: true);
 			}
