@@ -485,7 +485,7 @@ public class OS1ItemUI : Button
 
 		if (gameObject.activeInHierarchy)
 		{
-			Vector3 modelScale = (Vector3.one * 4f) * item.propScaleFactor;
+			Vector3 modelScale = (Vector3.one * INSPECTION_SCALE) * item.propScaleFactor;
 			Vector3 bgScale = bgStartSize * BG_INSPECTION_SCALE;
 			bgScale.z = bgStartSize.z;
 
