@@ -189,7 +189,7 @@ public class OptionsMenu : MonoBehaviour
 		{
 			mode = MenuMode.pause;
 		}
-		GUILayout.Space (35);
+		GUILayout.Space (normalSpace);
 		if(GUILayout.Button("Delete save data"))
 		{
 			mode = MenuMode.deleteSave;
@@ -201,7 +201,7 @@ public class OptionsMenu : MonoBehaviour
 		GUILayout.Label ("ARE YOU SURE?");
 		
 		
-		GUILayout.Space (35);
+		GUILayout.Space (normalSpace);
 		if(GUILayout.Button ("Delete save data for real"))
 		{
 			Debug.Log ("Make this delete save data");
