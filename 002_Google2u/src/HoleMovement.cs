@@ -248,15 +248,15 @@ public class HoleMovement : MonoBehaviour {
         }else if(colorUpdateType == ColorUpdate.Averaged){
             // The colour is sampled with four downward rays on a circle the size of the hole's
             // scale, at 0, 90, 180 and 270 degrees.
-            float num = 4;
+            float sampleCount = 4;
             
-            float angle = 2 * Mathf.PI / num;
+            float angle = 2 * Mathf.PI / sampleCount;
 
 
             Vector3 origin = transform.position + Vector3.up * 3;
             float len = RM.holeScale.GetTransformScale();
             List<Color> c = new List<Color>();
-            for (int i = 0; i < num; i ++)
+            for (int i = 0; i < sampleCount; i ++)
             {
                 float x = angle * i;
                 float newX = origin.x + len * Mathf.Cos(x);
