@@ -64,12 +64,12 @@ public class OS1CharacterManager : UnityEngine.MonoBehaviour
         {
             this.UpdateCharacterContexts();
         }
-        OS1DialogShot[] array = UnityEngine.Object.FindObjectsOfType<OS1DialogShot>();
-        for (int j = 0; j < array.Length; j++)
+        OS1DialogShot[] shots = UnityEngine.Object.FindObjectsOfType<OS1DialogShot>();
+        for (int j = 0; j < shots.Length; j++)
         {
             // Dictionary.Add throws on a repeated key, so two shots with the same shotID stop the
             // rest of setup.
-            this.dialogShots.Add(array[j].shotID, array[j]);
+            this.dialogShots.Add(shots[j].shotID, shots[j]);
         }
     }
 
@@ -204,13 +204,13 @@ public class OS1CharacterManager : UnityEngine.MonoBehaviour
     /// </summary>
     public static string GetAvailableContextInfo(OS1DialogActor actor)
     {
-        OS1DialogCharacter[] array = UnityEngine.Object.FindObjectsOfType<OS1DialogCharacter>();
+        OS1DialogCharacter[] characters = UnityEngine.Object.FindObjectsOfType<OS1DialogCharacter>();
         string text = "Available Contexts:\n";
-        for (int i = 0; i < array.Length; i++)
+        for (int i = 0; i < characters.Length; i++)
         {
-            if (array[i].associatedActor == actor)
+            if (characters[i].associatedActor == actor)
             {
-                text = text + array[i].context + "\n";
+                text = text + characters[i].context + "\n";
             }
         }
         return text;
@@ -218,24 +218,24 @@ public class OS1CharacterManager : UnityEngine.MonoBehaviour
 
     public static string GetAvailableShotIDs()
     {
-        OS1DialogShot[] array = UnityEngine.Object.FindObjectsOfType<OS1DialogShot>();
+        OS1DialogShot[] shots = UnityEngine.Object.FindObjectsOfType<OS1DialogShot>();
         string text = "Available Shots:\n";
-        for (int i = 0; i < array.Length; i++)
+        for (int i = 0; i < shots.Length; i++)
         {
-            text = text + array[i].shotID + "\n";
+            text = text + shots[i].shotID + "\n";
         }
         return text;
     }
 
     public static string GetAvailableSceneEventIDs()
     {
-        OS1SceneEventDatabase[] array = UnityEngine.Object.FindObjectsOfType<OS1SceneEventDatabase>();
+        OS1SceneEventDatabase[] databases = UnityEngine.Object.FindObjectsOfType<OS1SceneEventDatabase>();
         string text = "Available Events:\n";
-        for (int i = 0; i < array.Length; i++)
+        for (int i = 0; i < databases.Length; i++)
         {
-            for (int j = 0; j < array[i].events.Count; j++)
+            for (int j = 0; j < databases[i].events.Count; j++)
             {
-                text = text + array[i].events[j].id + "\n";
+                text = text + databases[i].events[j].id + "\n";
             }
         }
         return text;
@@ -243,15 +243,15 @@ public class OS1CharacterManager : UnityEngine.MonoBehaviour
 
     public static string GetAvailableAnimations(OS1DialogActor actor)
     {
-        OS1DialogCharacter[] array = UnityEngine.Object.FindObjectsOfType<OS1DialogCharacter>();
+        OS1DialogCharacter[] characters = UnityEngine.Object.FindObjectsOfType<OS1DialogCharacter>();
         string text = "Available Animations:\n";
-        for (int i = 0; i < array.Length; i++)
+        for (int i = 0; i < characters.Length; i++)
         {
-            if (array[i].associatedActor == actor)
+            if (characters[i].associatedActor == actor)
             {
                 // Only the first character matching the actor is listed, because the method
                 // returns on the first match.
-                UnityEngine.Animator componentInChildren = array[i].GetComponentInChildren<UnityEngine.Animator>();
+                UnityEngine.Animator componentInChildren = characters[i].GetComponentInChildren<UnityEngine.Animator>();
                 if (componentInChildren)
                 {
                     UnityEngine.AnimationClip[] animationClips = componentInChildren.runtimeAnimatorController.animationClips;
