@@ -21,10 +21,10 @@ public class OS1SceneEventDatabase : MonoBehaviour
 	{
 		// Searches the scene on each call, so it is costly in hot paths; inactive objects are not
 		// found.
-		OS1SceneEventDatabase[] array = UnityEngine.Object.FindObjectsOfType<OS1SceneEventDatabase>();
-		for (int i = 0; i < array.Length; i++)
+		OS1SceneEventDatabase[] databases = UnityEngine.Object.FindObjectsOfType<OS1SceneEventDatabase>();
+		for (int i = 0; i < databases.Length; i++)
 		{
-			array[i].TryInvoke(sceneEventID);
+			databases[i].TryInvoke(sceneEventID);
 		}
 	}
 }
