@@ -120,8 +120,8 @@ public class HoleContentsUI : MonoBehaviour {
         else if (rend == null) {
             Renderer[] rends = holeObj.GetComponentsInChildren<Renderer>();
             float size = 0;
-            foreach (var reber in rends) {
-                float ms = reber.bounds.size.magnitude;
+            foreach (var childRend in rends) {
+                float ms = childRend.bounds.size.magnitude;
                 if (ms > size) {
                     size = ms;
                 }
