@@ -25,7 +25,7 @@ public class DebugControls : MonoBehaviour
 	private bool levelSelectOn = false;
 	private string achievementID = string.Empty;
 	Vector2 levelSelectScrollPosition = Vector2.zero;
-	private bool lastFF = false;
+	private bool lastFastForwardHeld = false;
 
 	private string dpiFactor = string.Empty;
 
@@ -225,10 +225,10 @@ public class DebugControls : MonoBehaviour
 
 		// Show fast forward text, and control time scale
 			
-		bool iff = KeyHeld(KeyCode.Z);
+		bool fastForwardHeld = KeyHeld(KeyCode.Z);
 		// timeScale is written only on the press or release edge, so other code can change
 		// timeScale while Z is not changing state.
-		if (iff)
+		if (fastForwardHeld)
 		{
 			if (!AudioController.IsPlaying("Fast Forward"))
 				AudioController.Play("Fast Forward");
@@ -243,17 +243,17 @@ public class DebugControls : MonoBehaviour
 				AudioController.Stop("Fast Forward");
 		}
 
-		if (iff != lastFF)
+		if (fastForwardHeld != lastFastForwardHeld)
 		{
 			// Pressed or unpressed this frame
 
-			if (iff)
+			if (fastForwardHeld)
 				Time.timeScale = 5;
 			else
 				Time.timeScale = 1;
 		}
 
-		lastFF = iff;
+		lastFastForwardHeld = fastForwardHeld;
 	}
 
 	/// <summary>
