@@ -18,9 +18,9 @@ public class GrowingPlant : MonoBehaviour
     {
         plantOrigY = plant.position.y;
 
-        Vector3 dum = plant.position;
-        dum.y = plantStartY;
-        plant.position = dum;
+        Vector3 plantPos = plant.position;
+        plantPos.y = plantStartY;
+        plant.position = plantPos;
         // All fruits share the authored scale of the first fruit as their limit, so the array must
         // not be empty.
         maxFruitScale = fruits[0].localScale.x;
@@ -34,9 +34,9 @@ public class GrowingPlant : MonoBehaviour
     {
         if (plant.position.y >= plantOrigY)
         {
-            Vector3 dum2 = plant.position;
-            dum2.y = plantOrigY;
-            plant.position = dum2;
+            Vector3 plantPos = plant.position;
+            plantPos.y = plantOrigY;
+            plant.position = plantPos;
 
             foreach (Transform t in fruits)
             {
@@ -59,9 +59,9 @@ public class GrowingPlant : MonoBehaviour
         }
         else
         {
-            Vector3 dum = plant.position;
-            dum.y += plantGrowSpeed;
-            plant.position = dum;
+            Vector3 plantPos = plant.position;
+            plantPos.y += plantGrowSpeed;
+            plant.position = plantPos;
         }
     }
 }
