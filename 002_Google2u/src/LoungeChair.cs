@@ -21,19 +21,19 @@ public class LoungeChair : MonoBehaviour
     void Update()
     {
         // The X rotation of each physical part is copied onto the Y rotation of its joint.
-        Vector3 dum = foot.localRotation.eulerAngles;
-        dum.y = dum.x;
-        dum.x = 0;
-        dum.z = 0;
+        Vector3 footEuler = foot.localRotation.eulerAngles;
+        footEuler.y = footEuler.x;
+        footEuler.x = 0;
+        footEuler.z = 0;
 
-        cocoJoint.localRotation = Quaternion.Euler(dum);
+        cocoJoint.localRotation = Quaternion.Euler(footEuler);
 
-        Vector3 dum2 = back.localRotation.eulerAngles;
-        dum2.y = dum2.x;
-        dum2.x = 0;
-        dum2.z = 0;
+        Vector3 backEuler = back.localRotation.eulerAngles;
+        backEuler.y = backEuler.x;
+        backEuler.x = 0;
+        backEuler.z = 0;
 
-        cocoBackJoint.localRotation = Quaternion.Euler(dum2);
+        cocoBackJoint.localRotation = Quaternion.Euler(backEuler);
     }
     public void SnoreSound()
     {
