@@ -202,10 +202,10 @@ public class Chase : MonoBehaviour {
             }
         }
         if (!alreadyInThere) {
-            string[] newlt = new string[likesTags.Length + 1];
-            likesTags.CopyTo(newlt, 0);
-            newlt[likesTags.Length] = s;
-            likesTags = newlt;
+            string[] newLikesTags = new string[likesTags.Length + 1];
+            likesTags.CopyTo(newLikesTags, 0);
+            newLikesTags[likesTags.Length] = s;
+            likesTags = newLikesTags;
         }
     }
 
