@@ -60,7 +60,7 @@ public class Chase : MonoBehaviour {
 
     void CheckChase() {
         // Objects on layer 10, or at or below y = 0, never chase.
-        if (this.gameObject.layer != 10) {
+        if (this.gameObject.layer != Globals.deadLayer) {
             if (transform.position.y > 0) {
                 bool isChasing = false;
                 for (var i = 0; i < likesTags.GetLength(0); i++) {

@@ -480,7 +480,7 @@ public class FallState : MonoBehaviour
 	public void RespectHole()
 	{
 		// Layer 10 goes on the object and its children. Children on layer 22 keep their layer.
-		gameObject.layer = 10;
+		gameObject.layer = Globals.deadLayer;
 		respectHole = true;
 		Transform[] transforms = transform.GetComponentsInChildren<Transform>();
 
@@ -488,7 +488,7 @@ public class FallState : MonoBehaviour
 		{
 			if (transforms[i].gameObject.layer != 22)
 			{
-				transforms[i].gameObject.layer = 10;	
+				transforms[i].gameObject.layer = Globals.deadLayer;	
 			}
 			
 		}
@@ -525,7 +525,7 @@ public class FallState : MonoBehaviour
 	
 	public void TryWake() {
 		// Only objects on layer 10 get woken.
-		if (gameObject.layer == 10)
+		if (gameObject.layer == Globals.deadLayer)
 		{
 			_rigidbody.WakeUp();
 		} 

@@ -38,7 +38,7 @@ public class Hover : MonoBehaviour
 		HoverUpdate();
 		// Layer 10 is required for following; without a followObject, FollowObject throws on this
 		// layer.
-		if (this.gameObject.layer == 10)
+		if (this.gameObject.layer == Globals.deadLayer)
 		{
 			FollowObject();
 		}
@@ -56,7 +56,7 @@ public class Hover : MonoBehaviour
     private void HoverUpdate()
     {
         float hover = hoverHeight;
-        if (this.gameObject.layer == 10)
+        if (this.gameObject.layer == Globals.deadLayer)
         {
             hover = objectFollowHeight;
         }

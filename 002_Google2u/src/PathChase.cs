@@ -21,7 +21,7 @@ public class PathChase : MonoBehaviour {
 	void Update () {
 		// Chasing runs only when grounded, not on layer 10, at or above y = 0 and not rising;
 		// otherwise the agent is turned off.
-		if(gameObject.layer != 10 &&IsGrounded() && transform.position.y >= 0f && GetComponent<Rigidbody>().velocity.y <= 0f) {
+		if(gameObject.layer != Globals.deadLayer &&IsGrounded() && transform.position.y >= 0f && GetComponent<Rigidbody>().velocity.y <= 0f) {
 			// The timer drops twice per frame while positive, so the 0.5 s wait lasts about 0.25
 			// s.
 			chaseTimer -= Time.deltaTime;

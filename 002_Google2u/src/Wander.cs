@@ -23,7 +23,7 @@ public class Wander : MonoBehaviour
     void Update()
     {
         // Objects on layer 10 do not walk.
-        if (wander && gameObject.layer != 10 && IsGrounded())
+        if (wander && gameObject.layer != Globals.deadLayer && IsGrounded())
         {
             // A larger mod slows both walking and jumping; with mod 2 the speed is 0.6.
             transform.position = Vector3.MoveTowards(transform.position, transform.position + wanderPoint, Globals.wanderSpeed / mod * Time.deltaTime);
