@@ -82,7 +82,7 @@ public class CollisionSplineComponent : MonoBehaviour {
 
 				wallScript.IsExterior = true;
 				// Buffer walls use the Default layer instead of the chosen collision layer.
-				newWall.layer = 0;
+				newWall.layer = (int)CollisionLayer.Default;
 
 				newWall.name += "Buffer";
 			}
