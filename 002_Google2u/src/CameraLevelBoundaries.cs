@@ -84,7 +84,7 @@ public class CameraLevelBoundaries : MonoBehaviour {
 			leftBound[i] = newObject.gameObject;
 			// Layer 26 is set here, but SetCollision at the end of GenerateBounds replaces it with
 			// 16 or 17.
-			Extensions.SetLayer(leftBound[i], 26);
+			Extensions.SetLayer(leftBound[i], (int)CollisionSplineComponent.CollisionLayer.HoleBlocker);
 			leftBound[i].transform.parent = boundsHolder.transform;
 		}
 
@@ -101,7 +101,7 @@ public class CameraLevelBoundaries : MonoBehaviour {
 			newObject.tag = "collision";
 
 			rightBound[i] = newObject.gameObject;
-			Extensions.SetLayer(rightBound[i], 26);
+			Extensions.SetLayer(rightBound[i], (int)CollisionSplineComponent.CollisionLayer.HoleBlocker);
 			rightBound[i].transform.parent = boundsHolder.transform;
 		}
 
@@ -118,7 +118,7 @@ public class CameraLevelBoundaries : MonoBehaviour {
 			newObject.tag = "collision";
 
 			nearBound[i] = newObject.gameObject;
-			Extensions.SetLayer(nearBound[i], 26);
+			Extensions.SetLayer(nearBound[i], (int)CollisionSplineComponent.CollisionLayer.HoleBlocker);
 			nearBound[i].transform.parent = boundsHolder.transform;
 		}
 

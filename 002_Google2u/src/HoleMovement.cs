@@ -112,7 +112,7 @@ public class HoleMovement : MonoBehaviour {
         sc.material.dynamicFriction = 0;
         sc.material.staticFriction = 0;
         sc.material.frictionCombine = PhysicMaterialCombine.Minimum;
-        physicsMover.SetLayer(27);
+        physicsMover.SetLayer((int)CollisionSplineComponent.CollisionLayer.HoleDriver);
         _physRigidbody = physicsMover.AddComponent<Rigidbody>();
         _physRigidbody.constraints = RigidbodyConstraints.FreezePositionY | RigidbodyConstraints.FreezeRotation;
         _physRigidbody.useGravity = false;
@@ -440,7 +440,7 @@ public class HoleMovement : MonoBehaviour {
                 RaycastHit backHitCheck;
                 Ray r = new Ray(currentTarget, normalRay);
 
-                if(Physics.Raycast(r, out backHitCheck, radius, 1 << 26, QueryTriggerInteraction.Ignore)){
+                if(Physics.Raycast(r, out backHitCheck, radius, 1 << (int)CollisionSplineComponent.CollisionLayer.HoleBlocker, QueryTriggerInteraction.Ignore)){
                     Debug.DrawRay(backHitCheck.point, Vector3.up, Color.red);
                     float dist = Vector3.Distance(backHitCheck.point, r.origin);
                     if(dist < shortestRayDist){
