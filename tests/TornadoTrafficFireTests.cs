@@ -214,6 +214,29 @@ public class TornadoTrafficFireTests
 
     // ---- Traffic ----
 
+    /// <summary>A car at x on a straight lane from x = -10 to 10, at a steady speed of 1.</summary>
+    static TrafficCarSimple LaneCar(float x)
+    {
+        TrafficCarSimple car = Prop("Car", new Vector3(x, 0.5f, 0), null, false, 99).gameObject.AddComponent<TrafficCarSimple>();
+        car.laneSpline = new GameObject("Lane").AddComponent<Spline>();
+        car.laneSpline.interpolationMode = Spline.InterpolationMode.Linear;
+        car.laneSpline.AddSplineNode().transform.position = new Vector3(-10, 0, 0);
+        car.laneSpline.AddSplineNode().transform.position = new Vector3(10, 0, 0);
+        car._data = ScriptableObject.CreateInstance<TrafficCarData>();
+        car._data.splineSpeedCurve = AnimationCurve.Linear(0, 1, 1, 1);
+        car._data.baseSpeed = 1;
+        return car;
+    }
+
+    static TrafficCarManager Rush(TrafficCarSimple car)
+    {
+        TrafficCarManager rush = new GameObject("Traffic").AddComponent<TrafficCarManager>();
+        rush.trafficCars = new[] { car };
+        rush.delay = 0.5f;
+        return rush;
+    }
+
+
     static Scooter MakeScooter(Vector3 pos, GameObject payload)
     {
         GameObject g = Prop("Scooter", pos).gameObject;
@@ -240,18 +263,9 @@ public class TornadoTrafficFireTests
         TrafficCarManager rush = null;
         Scene(() =>
         {
-            car = Prop("Car", new Vector3(0, 0.5f, 0), null, false, 99).gameObject.AddComponent<TrafficCarSimple>();
-            car.laneSpline = new GameObject("Lane").AddComponent<Spline>();
-            car.laneSpline.interpolationMode = Spline.InterpolationMode.Linear;
-            car.laneSpline.AddSplineNode().transform.position = new Vector3(-10, 0, 0);
-            car.laneSpline.AddSplineNode().transform.position = new Vector3(10, 0, 0);
-            car._data = ScriptableObject.CreateInstance<TrafficCarData>();
-            car._data.splineSpeedCurve = AnimationCurve.Linear(0, 1, 1, 1);
-            car._data.baseSpeed = 1;
+            car = LaneCar(0f);
             car._data.pushOffEndOfSplineForce = 3;
-            rush = new GameObject("Traffic").AddComponent<TrafficCarManager>();
-            rush.trafficCars = new[] { car };
-            rush.delay = 0.5f;
+            rush = Rush(car);
 
             box = Prop("Pizza Box", new Vector3(0, 0.8f, 5)).gameObject;
             Scooter scooter = MakeScooter(new Vector3(0, 0.3f, 5), box);
@@ -337,17 +351,8 @@ public class TornadoTrafficFireTests
         TrafficCarManager rush = null;
         Scene(() =>
         {
-            car = Prop("Car", new Vector3(-10, 0.5f, 0), null, false, 99).gameObject.AddComponent<TrafficCarSimple>();
-            car.laneSpline = new GameObject("Lane").AddComponent<Spline>();
-            car.laneSpline.interpolationMode = Spline.InterpolationMode.Linear;
-            car.laneSpline.AddSplineNode().transform.position = new Vector3(-10, 0, 0);
-            car.laneSpline.AddSplineNode().transform.position = new Vector3(10, 0, 0);
-            car._data = ScriptableObject.CreateInstance<TrafficCarData>();
-            car._data.splineSpeedCurve = AnimationCurve.Linear(0, 1, 1, 1);
-            car._data.baseSpeed = 1;
-            rush = new GameObject("Traffic").AddComponent<TrafficCarManager>();
-            rush.trafficCars = new[] { car };
-            rush.delay = 0.5f;
+            car = LaneCar(-10f);
+            rush = Rush(car);
         });
         Assert.Equal(0, car.currentSplinePos);
         rush.OnCollectHotAirBalloon();
