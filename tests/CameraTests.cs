@@ -75,6 +75,9 @@ public class CameraTests
         ButtonToCam side = View(new Vector3(10, 5, 0), MoveType.ease, 55f);
         side.bringUpBackButton = true;
         side.backButtonCam = front;
+        LevelSettingsModifier mod = side.gameObject.AddComponent<LevelSettingsModifier>();
+        mod.setHoleColor = true;
+        mod.holeColor = Color.red;
         Label(CameraLabelUI.LabelType.Circle, front.cam, side);
         Label(CameraLabelUI.LabelType.Back, null, null);
         World.Frames(1);
@@ -95,6 +98,7 @@ public class CameraTests
         World.Frames(15);
         AssertOnView(side.transform, 55f);
         Assert.Same(side, cm.GetLastBTC());
+        Assert.Equal(Color.red, RM.holeMovement.holeRenderer.material.GetColor("_BaseColor"));   // the view's hole colour stays
         Assert.False(toSide.enabled, "hidden away from its view");
 
         World.Frames(50);

@@ -319,6 +319,16 @@ public class HoleMovement : MonoBehaviour {
         return easedColor;
     }
 
+    /// <summary>
+    /// Gives the hole a fixed colour; the ground no longer tints it.
+    /// </summary>
+    public void SetHoleColor(Color c){
+        updateColor = false;
+        easedColor = c;
+        holeMat.SetColor("_BaseColor", c);
+        holeParticleMaterial.SetColor("_Color", c);
+    }
+
     //Returns the index of the submesh of the object the hole hit.
     public int GetHitSubmesh(RaycastHit hitInfo) {
         MeshCollider collider = hitInfo.collider as MeshCollider;

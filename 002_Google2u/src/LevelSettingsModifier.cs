@@ -26,6 +26,11 @@ public class LevelSettingsModifier : MonoBehaviour
             Debug.Log("setting ambient track");
         }
 
+        if (setHoleColor)
+        {
+            RM.holeMovement.SetHoleColor(holeColor);
+        }
+
         if(setMusicTrack)
         {
             RM.musicManager.SetMusic(music);
