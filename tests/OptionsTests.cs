@@ -118,6 +118,16 @@ public class OptionsTests
         Assert.False(RM.sceneManager.GetIsLoadingScene());
         Assert.False(Application.quitRequested);
 
+        int followed = 0;                                // a yes that opens a follow-up popup leaves it open
+        popup.StartPopup("A", "B", "Menus/YES", () => popup.StartPopup("C", "D", "Menus/OKAY", () => followed++));
+        popup.buttonYes.Do();
+        World.Frames(30);
+        Assert.True(popup.GetIsShowing());
+        Assert.True(popup.windowHolder.activeSelf);
+        Assert.Equal("C", popup.textHeader.text);
+        popup.buttonYes.Do();
+        Assert.Equal(1, followed);
+
         title.buttonQuit.Do();
         popup.buttonYes.Do();
         Assert.True(Application.quitRequested);

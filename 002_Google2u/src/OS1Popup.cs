@@ -204,22 +204,22 @@ public class OS1Popup : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The callback runs before the close animation, so it may open a new popup; that call resets
-	/// and reopens the window.
+	/// The popup closes before the callback runs, so the callback may open a new popup; that call
+	/// resets and reopens the window.
 	/// </summary>
 	public void OnPressYesButton() {
+		SetPopup(false, true);
 		if (_currentYesAction != null) {
 			_currentYesAction();
 		}
 		RM.os1RumbleManager.Haptic_PopupYes();
-		SetPopup(false, true);
 	}
 
 	public void OnPressYes2Button() {
+		SetPopup(false, true);
 		if (_currentYes2Action != null) {
 			_currentYes2Action();
 		}
-		SetPopup(false, true);
 	}
 
 	/// <summary>
@@ -227,10 +227,10 @@ public class OS1Popup : MonoBehaviour {
 	/// </summary>
 	public void OnPressNoButton() {
 		AudioController.Play(noSound);
+		SetPopup(false, true);
 		if (_currentNoAction != null) {
 			_currentNoAction();
 		}
-		SetPopup(false, true);
 		RM.os1RumbleManager.Haptic_PopupNo();
 	}
 }
