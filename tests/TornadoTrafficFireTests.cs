@@ -150,6 +150,7 @@ public class TornadoTrafficFireTests
         CollectRotors();
         Assert.True(tornado.GetActivated());
         Assert.True(AudioController.IsPlaying("mus_rapideyemovement"));
+        Assert.Single(Object.FindObjectsOfType<AudioObject>(), o => o.audioID == "Tornado" && o.IsPlaying());
         Assert.Equal(1, RM.cameraManager.GetIndex());
         World.Frames(3);
         Assert.True(cow.velocity.z < 0, "the tornado's generator pulls the cow toward it");
@@ -172,6 +173,15 @@ public class TornadoTrafficFireTests
         Assert.False(tornado.duringTornadoObject.activeSelf);
         Assert.True(RM.holeScale.GetIsHidden());
         Assert.Equal(1, DataManager.GetAchievement("WIN_BOSS_FIGHT"));
+    }
+
+    [Fact]
+    public void ATrailThatStartsActiveFadesOutBeforeItEverHadASound()
+    {
+        Scene(() => { TornadoLevel(18, TornadoDestructable.RampTime.Short); tornado.tornadoEffect.startActive = true; });
+        tornado.tornadoEffect.SetTrail(false);
+        World.Frames(150);                               // trailFadeTime is 2 s
+        Assert.Equal(0f, tornado.tornadoEffect.mat.GetFloat("_Amount"));
     }
 
     [Fact]

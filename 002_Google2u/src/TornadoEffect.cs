@@ -265,9 +265,10 @@ public class TornadoEffect : MonoBehaviour
         if(_amount < 0.999f)
             t2 *= 0.8f;
 
-        // _tornadoSound is only assigned when the trail is turned on, so this must not run before
-        // SetTrail(true).
-        _tornadoSound.volume = TorvaBexEasing.EaseInCubic(0, 1, t2);
+        // _tornadoSound is only assigned when the trail is turned on, so a trail that started
+        // active has no sound to set until SetTrail(true).
+        if(_tornadoSound != null)
+            _tornadoSound.volume = TorvaBexEasing.EaseInCubic(0, 1, t2);
 
         mat.SetFloat("_Amount", TorvaBexEasing.EaseInCubic(0, 1, t));
         _currentMeshScale = TorvaBexEasing.EaseInCubic(0, splineMeshScale, t);
@@ -288,6 +289,8 @@ public class TornadoEffect : MonoBehaviour
             trailIsActive = true;
             UpdateSplinePositions(true);
 
+            if(_tornadoSound != null)
+                _tornadoSound.Stop();
             _tornadoSound = AudioController.Play("Tornado");
 
             SetAmount(0);
@@ -305,7 +308,8 @@ public class TornadoEffect : MonoBehaviour
                 timer -= 1 * Time.deltaTime;
             }
             SetAmount(0);
-            _tornadoSound.Stop();
+            if(_tornadoSound != null)
+                _tornadoSound.Stop();
         }
 
         trailIsActive = trailOn;
