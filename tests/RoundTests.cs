@@ -138,6 +138,18 @@ public class RoundTests
     }
 
     [Fact]
+    public void ALaunchGearThatStartsBeforeTheHoleShakeRegistersStillSetsUpItsCrank()
+    {
+        Level();
+        RM.holeShake = null;                             // the hole's HoleShake registers in its own Start, after the gear's
+        HoleLaunchGear gear = Utils.CreateObjectFromResources("holeLaunchGear", "HoleLaunchGear").GetComponent<HoleLaunchGear>();
+        new GameObject("Hole Shake").AddComponent<HoleShake>();
+        World.Frames(2);
+        Assert.Same(gear, RM.launchGear);
+        Assert.Equal(2000f, gear.crankRigidbody.maxAngularVelocity);
+    }
+
+    [Fact]
     public void AnObjectiveSetCompletesWhenItsObjectsAreInAndBunnySetsAreCountedOut()
     {
         Level();

@@ -50,9 +50,8 @@ public class HoleLaunchGear : MonoBehaviour{
                 holder.parent = RM.holeShake.transform;
                 holder.localPosition = Vector3.zero;
                 holder.localScale = Vector3.one;
+                crankRotator.position = RM.holeShake.transform.position;
             }
-            // This line reads RM.holeShake even when the null check above skipped the reparenting.
-            crankRotator.position = RM.holeShake.transform.position;
         }
 
         // The attach point's rest position is cached so Update can re-offset it from the same base
